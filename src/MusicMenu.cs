@@ -1,0 +1,10 @@
+using UnityEngine;
+using FrozenFramework;
+
+public class MusicMenu : MonoBehaviour
+{
+	private void Awake()
+	{
+		DontDestroyOnLoad(this);
+	}
+}
