@@ -1,0 +1,55 @@
+// Small helpers the example's scenes use to build objects in code (the part a Unity scene file plays).
+using UnityEngine;
+
+static class Build
+{
+	// A new active object under parent (or at the root) at the given local position.
+	public static GameObject Obj(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0)
+	{
+		var go = new GameObject(name);
+		if (parent != null)
+			go.transform.parent = parent.transform;
+		go.transform.localPosition = new Vector3(x, y, z);
+		return go;
+	}
+
+	// An object with an AudioSource holding a blank clip of the given length.
+	public static AudioSource Sound(string name, GameObject parent = null, float length = 1f)
+	{
+		var source = Obj(name, parent).AddComponent<AudioSource>();
+		source.clip = new AudioClip(name, length);
+		return source;
+	}
+
+	// A button that invokes method on script when pressed.
+	public static T Button<T>(string name, GameObject parent, MonoBehaviour script, string method, float x = 0, float y = 0) where T : AutoSpriteControlBase
+	{
+		var button = Obj(name, parent, x, y).AddComponent<T>();
+		button.scriptWithMethodToInvoke = script;
+		button.methodToInvoke = method;
+		return button;
+	}
+
+	public static UIButton Button(string name, GameObject parent, MonoBehaviour script, string method, float x = 0, float y = 0)
+	{
+		return Button<UIButton>(name, parent, script, method, x, y);
+	}
+
+	public static SpriteText Text(string name, GameObject parent)
+	{
+		return Obj(name, parent).AddComponent<SpriteText>();
+	}
+
+	// A sprite that can play the named animations (non-looping, 0.5 s each unless added otherwise).
+	public static PackedSprite Sprite(string name, GameObject parent, params string[] anims)
+	{
+		return Anims(Obj(name, parent).AddComponent<PackedSprite>(), anims);
+	}
+
+	public static PackedSprite Anims(PackedSprite sprite, params string[] anims)
+	{
+		foreach (var anim in anims)
+			sprite.AddAnim(anim);
+		return sprite;
+	}
+}
