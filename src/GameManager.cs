@@ -66,6 +66,8 @@ public class GameManager : MonoBehaviour, ICreateReusableObject<ReusableObjectTy
 	public GameObject _pistonPrefab;
 	public GameObject _x1Prefab;
 	public GameObject _circularSawPrefab;
+	public GameObject _shockAreaPrefab;
+	public GameObject _shockAreaSmallPrefab;
 
 	public GameObject _bossX2Prefab;
 	public GameObject _bossX2HornPrefab;
@@ -686,6 +688,8 @@ public class GameManager : MonoBehaviour, ICreateReusableObject<ReusableObjectTy
 			case ReusableObjectType.TutorialTrigger: return ((GameObject)Instantiate(_tutorialTriggerPrefab)).GetComponent<TutorialTrigger>();
 			case ReusableObjectType.Tutorial: return ((GameObject)Instantiate(_tutorialPrefab)).GetComponent<Tutorial>();
 			case ReusableObjectType.CircularSawPath: return ((GameObject)Instantiate(_circularPathPrefab)).GetComponent<BasicReusableObject>();
+			case ReusableObjectType.ShockArea: return ((GameObject)Instantiate(_shockAreaPrefab)).GetComponent<ShockArea>();
+			case ReusableObjectType.ShockAreaSmall: return ((GameObject)Instantiate(_shockAreaSmallPrefab)).GetComponent<ShockAreaSmall>();
 
 		}
 

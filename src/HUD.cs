@@ -363,7 +363,7 @@ public class HUD : MonoBehaviour
                     }
                 };
 				var content = string.Format(Strings.Get(StringsKeys.NotEnoughSkipsContent), quantity.ToString(), price.ToString(), nuts.Quantity.ToString()); ;
-				GameManager.PopupScript.EnqueueShow(new PopupItem(Strings.Get(StringsKeys.NotEnoughSkipsTitle), content, StringsKeys.No, yesPress, StringsKeys.Yes, noPress, OnTimeOut: () => { }));
+				GameManager.PopupScript.EnqueueShow(new PopupItem(Strings.Get(StringsKeys.NotEnoughSkipsTitle), content, StringsKeys.No, yesPress, StringsKeys.Yes, noPress, closedAction: () => { }));
 			}
 			else
 			{
@@ -378,7 +378,7 @@ public class HUD : MonoBehaviour
                         StoreScript.BuyNuts("nutspackage02");
                     };
 					var content = string.Format(Strings.Get(StringsKeys.NotEnoughSkipsContent2), quantity2.ToString(), price2.ToString()); ;
-					GameManager.PopupScript.EnqueueShow(new PopupItem(Strings.Get(StringsKeys.NotEnoughSkipsTitle), content, StringsKeys.No, yesPress, StringsKeys.Yes, noPress, OnTimeOut: () => { }));
+					GameManager.PopupScript.EnqueueShow(new PopupItem(Strings.Get(StringsKeys.NotEnoughSkipsTitle), content, StringsKeys.No, yesPress, StringsKeys.Yes, noPress, closedAction: () => { }));
 				}
 			}
 		}

@@ -5,6 +5,7 @@ using System.IO;
 using FrozenFramework;
 using UnityEngine;
 using FrozenFramework.Patterns;
+using FrozenFramework.ReusableObject;
 using System.Collections;
 
 public class LevelManager

@@ -1,5 +1,5 @@
 /*
- * Component whose Start and Update hooks are empty, so it does nothing at runtime.
+ * Component of the loading scene: on its second Update it loads the scene named by PlayerPrefs GoTo (default "menu").
  */
 using UnityEngine;
 
@@ -15,5 +15,7 @@ public class LoadingScript : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
+		if (++_firstUpdate == 2)
+			Application.LoadLevel(PlayerPrefs.GetString(PlayerPrefsKeys.GoTo.ToString(), "menu"));
 	}
 }

@@ -214,7 +214,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
                 bool kickOff = false;
                 if (PlatformType != global::PlatformType.TNT)
                 {
-                    if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Up)
+                    if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Right)
                     {
                         if (Mathf.Abs(rigidbody.velocity.y) < 0.06f)
                         {
@@ -308,7 +308,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
 
         int dir01;
 
-        if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Up)
+        if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Right)
         {
             dir01 = 0;
         }
@@ -580,7 +580,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
             velocity = 0;
         }
 
-        if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Up)
+        if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Right)
         {
             rigidbody.velocity = new Vector3(velocity, rigidbody.velocity.y, 0);
         }
@@ -626,7 +626,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
                         case global::PlatformType.Jump:
                             _isJumpSequence = true;
                             GameManager.Score.UsePlatform();
-                            if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Up)
+                            if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Right)
                             {
                                 rigidbody.velocity = new Vector3(rigidbody.velocity.x,
                                     -17.4f * Direction.y, 0);
@@ -645,7 +645,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
                             break;
                         case global::PlatformType.DoubleJump:
                             GameManager.Score.UsePlatform();
-                            if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Up)
+                            if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Right)
                             {
                                 rigidbody.velocity = new Vector3(rigidbody.velocity.x, 
                                     -17.4f * Direction.y * 1.05f, 0);
@@ -665,7 +665,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
                         case global::PlatformType.Speed:
                             _isSpeedSequence = true;
                             GameManager.Score.UsePlatform();
-                            if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Up)
+                            if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Right)
                             {
                                 rigidbody.velocity = new Vector3(rigidbody.velocity.x + 10 * Direction.x, 
                                     rigidbody.velocity.y, 0);
@@ -716,7 +716,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
                         case global::PlatformType.GravitySwitch:
                             GameManager.Score.UsePlatform();
                             Direction = new Vector3(Direction.x, -Direction.y, Direction.z);
-                            if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Up)
+                            if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Right)
                             {
                                 Gravity = new Vector3(0, Direction.y * 26, 0);
                             }
@@ -752,7 +752,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
                             break;
                         case global::PlatformType.Brake:
                             GameManager.Score.UsePlatform();
-                            if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Up)
+                            if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Right)
                             {
                                 rigidbody.velocity = new Vector3(6 * Direction.x,
                                     rigidbody.velocity.y, 0);
@@ -1156,7 +1156,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
                 break;
             case global::PlatformType.Boost:
                 GameManager.Score.UsePlatform();
-                if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Up)
+                if (DirectionType == DirectionType.Left || DirectionType == DirectionType.Right)
                 {
                     rigidbody.velocity = new Vector3(rigidbody.velocity.x + 10 * Direction.x,
                         rigidbody.velocity.y, 0);

@@ -392,5 +392,6 @@ public class StageSelectScript : MonoBehaviour {
 	private void BackClick()
 	{
 		GameManager.FX_ButtonBackward.Play();
+		GameManager.PanelManager.BringIn("WorldSelect", UIPanelManager.MENU_DIRECTION.Backwards);
 	}
 }

@@ -125,6 +125,7 @@ public class TitleScript : MonoBehaviour
 	private void StoreClick()
 	{
 		GameManager.FX_ButtonForward.Play();
+		GameManager.PanelManager.BringIn("Store", UIPanelManager.MENU_DIRECTION.Forwards);
 	}
 
 	private void PlayClick()

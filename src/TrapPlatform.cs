@@ -4,7 +4,7 @@ using FrozenFramework.ReusableObject;
 using FrozenFramework.Patterns;
 
 public class TrapPlatform
-    : MonoBehaviour, IReusableObject<ReusableObjectType>
+    : MonoBehaviour, IReusableObject<ReusableObjectType>, IOriginator
 {
     #region Attributes
 

@@ -1,0 +1,147 @@
+// The start: plays the engine's part. Registers the scenes, loads "menu", then reads commands from
+// standard input, one a line, and prints what a player sees and hears (see README for the commands).
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static class Example
+{
+	public static void RegisterScenes()
+	{
+		MenuScenes.Register();
+		GameplayScenes.Register();
+	}
+
+	public static void Main()
+	{
+		RegisterScenes();
+		Engine.LoadScene("menu");
+		Engine.Frames(3);
+		Command("screen");
+		string line;
+		while (!Engine.Quit && (line = Console.ReadLine()) != null)
+			Command(line);
+	}
+
+	// Runs one typed command.
+	public static void Command(string line)
+	{
+		var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#"))
+			return;
+		var rest = line.Trim().Substring(words[0].Length).Trim();
+		int n;
+		switch (words[0])
+		{
+			case "frames":
+				if (words.Length == 2 && int.TryParse(words[1], out n) && n >= 0)
+					Engine.Frames(n);
+				else
+					Engine.Print("error: frames N");
+				break;
+			case "touch":
+			case "release":
+				Engine.Touch(words[0] == "touch");
+				Engine.Frame();
+				break;
+			case "key":
+				KeyCode key;
+				if (words.Length == 2 && Enum.TryParse(words[1], true, out key))
+				{
+					Engine.Key(key);
+					Engine.Frame();
+				}
+				else
+					Engine.Print("error: key <KeyCode>");
+				break;
+			case "click":
+				var target = Engine.FindPath(rest);
+				var button = target == null ? null : target.GetComponent<AutoSpriteControlBase>();
+				if (button == null)
+				{
+					Engine.Print("error: no button " + rest);
+					break;
+				}
+				if (button.Press())
+					Engine.Frame();
+				else
+					Engine.Print("error: " + rest + " is inactive");
+				break;
+			case "gui":
+				Engine.PressGui(rest);
+				Engine.Frame();
+				break;
+			case "send":
+				var receiver = words.Length >= 3 ? GameObject.Find(words[1]) : null;
+				if (receiver == null)
+				{
+					Engine.Print(words.Length >= 3 ? "error: no active object " + words[1] : "error: send <object> <method> [arg]");
+					break;
+				}
+				if (words.Length == 3)
+					receiver.SendMessage(words[2]);
+				else
+					receiver.SendMessage(words[2], Arg(string.Join(" ", words.Skip(3))));
+				Engine.Frame();
+				break;
+			case "load":
+				Engine.LoadScene(rest);
+				break;
+			case "screen":
+				Screen();
+				break;
+			case "analytics":
+				foreach (var e in Google.analytics.Events)
+					Engine.Print("analytics: " + e);
+				break;
+			default:
+				Engine.Print("error: unknown command " + words[0]);
+				break;
+		}
+	}
+
+	static object Arg(string text)
+	{
+		bool b;
+		int i;
+		if (bool.TryParse(text, out b))
+			return b;
+		if (int.TryParse(text, out i))
+			return i;
+		return text;
+	}
+
+	// The scene, the panels shown and every visible text as "path: text".
+	static void Screen()
+	{
+		Engine.Print("screen: " + Application.loadedLevelName);
+		foreach (var go in Engine.Objects.Where(o => o.GetComponent<UIPanelManager>() != null && Shown(o)))
+			Engine.Print("panels: " + string.Join(", ", Engine.Objects.Where(p => p.transform.parent == go.transform && Shown(p)).Select(p => p.name)));
+		foreach (var go in Engine.Objects)
+		{
+			var toggle = go.GetComponent<UIStateToggleBtn>();
+			if (toggle != null && Shown(go))
+				Engine.Print("  " + Path(go) + ": [" + toggle.StateName + "]");
+			var text = go.GetComponent<SpriteText>();
+			if (text != null && Shown(go) && !text.IsHidden() && text.Color.a > 0 && !string.IsNullOrEmpty(text.Text))
+				Engine.Print("  " + Path(go) + ": " + text.Text.Trim().Replace("\r", "").Replace("\n", " / "));
+		}
+	}
+
+	// Active itself and all its parents.
+	static bool Shown(GameObject go)
+	{
+		for (var t = go.transform; t != null; t = t.parent)
+			if (!t.gameObject.active)
+				return false;
+		return true;
+	}
+
+	static string Path(GameObject go)
+	{
+		var path = go.name;
+		for (var t = go.transform.parent; t != null; t = t.parent)
+			path = t.name + "/" + path;
+		return path;
+	}
+}

@@ -1,0 +1,113 @@
+/*
+ * Keys of the string table (src/Resources/Strings/<language>.txt, read by FrozenFramework.Localization.Strings).
+ * The numbers are stored in the level files (TutorialTriggerMemento.Text) and in scenes (AutoSetString._key),
+ * so this order is fixed: append only.
+ */
+public enum StringsKeys
+{
+	// Button labels
+	Ok,
+	Yes,
+	No,
+	Free,
+	Buy,
+
+	// Pop-ups ({n} = the format arguments their callers pass)
+	PlayTomorrowTitle,
+	PlayTomorrowContent,
+	AskRatingTitle,
+	AskRatingContent,
+	WorldUnlockTitle,
+	WorldUnlockContent,
+	WorldUnlockContent2,
+	LevelUnlockTitle,
+	LevelUnlockContent,
+	LevelUnlockUseSkipsContent,
+	NotEnoughSkipsTitle,
+	NotEnoughSkipsContent,
+	NotEnoughSkipsContent2,
+	InsufficientNutsTitle,
+	InsufficientNutsContent,
+	PurchaseFailedTitle,
+	PurchaseFailedContent,
+	PurchaseSuccededTitle,
+	PurchaseSuccededContent,
+	ConsecutiveBonusTitle,
+	ConsecutiveBonusContent,
+	YouReceivedNutsTitle,
+	YouReceivedNutsContent,
+	TapjoyPrizeTitle,
+	TapjoyPrizeContent,
+	UseCheckpointRushTitle,
+	UseCheckpointRushContent,
+
+	// Items and skills
+	GoldenNutDisplayName,
+	NutDisplayName,
+	ShieldDisplayName,
+	CheckpointDisplayName,
+	SkipDisplayName,
+	MagnetDisplayName,
+
+	// Worlds (\n breaks the name on the world buttons; HUD joins it with a space)
+	World01Name,
+	World01RushName,
+	World02Name,
+	World02RushName,
+
+	// Social: world, level, total score, time, game name, URL
+	SocialNetworkStageClear,
+
+	// Static labels (AutoSetString)
+	PlayLabel,
+	StoreLabel,
+	CreditsLabel,
+	MoreGamesLabel,
+	BackLabel,
+	CreditsText,
+	SelectWorldLabel,
+	SelectStageLabel,
+	FreeNutsLabel,
+	UpgradeLabel,
+	LoadingLabel,
+	PausedLabel,
+	ResumeLabel,
+	RestartLabel,
+	MenuLabel,
+	SkipLevelLabel,
+	SoundLabel,
+	LevelClearedLabel,
+	TimeLabel,
+	NutsLabel,
+	PlatformsLabel,
+	TotalLabel,
+	BestLabel,
+	NextLabel,
+	ReplayLabel,
+	ShareLabel,
+
+	// Tutorial tips (TutorialTrigger)
+	TutorialRun,
+	TutorialTap,
+	TutorialJump,
+	TutorialDoubleJump,
+	TutorialSpeed,
+	TutorialBrake,
+	TutorialDirectionSwitch,
+	TutorialGravitySwitch,
+	TutorialTrap,
+	TutorialBridge,
+	TutorialDoor,
+	TutorialTeleport,
+	TutorialWait,
+	TutorialWallWalk,
+	TutorialTNT,
+	TutorialBoost,
+	TutorialSpikes,
+	TutorialNeutral,
+	TutorialNuts,
+	TutorialGoldenNuts,
+	TutorialCheckpoint,
+	TutorialShield,
+	TutorialVortex
+}
