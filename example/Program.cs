@@ -6,8 +6,14 @@ using UnityEngine;
 
 public static class Example
 {
+	static bool _registered;
+
+	// Registers every scene once (tests may call it again).
 	public static void RegisterScenes()
 	{
+		if (_registered)
+			return;
+		_registered = true;
 		MenuScenes.Register();
 		GameplayScenes.Register();
 	}
@@ -23,8 +29,21 @@ public static class Example
 			Command(line);
 	}
 
-	// Runs one typed command.
+	// Runs one typed command. A script's exception is written to stderr and kept, as the engine does.
 	public static void Command(string line)
+	{
+		try
+		{
+			Run(line);
+		}
+		catch (Exception e)
+		{
+			Engine.Exceptions.Add(e);
+			Console.Error.WriteLine("exception in " + line.Trim() + ": " + e);
+		}
+	}
+
+	static void Run(string line)
 	{
 		var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0 || words[0].StartsWith("#"))
@@ -62,7 +81,7 @@ public static class Example
 					Engine.Print("error: no button " + rest);
 					break;
 				}
-				if (button.Press())
+				if (target.activeInHierarchy && button.Press())
 					Engine.Frame();
 				else
 					Engine.Print("error: " + rest + " is inactive");
@@ -94,6 +113,11 @@ public static class Example
 				foreach (var e in Google.analytics.Events)
 					Engine.Print("analytics: " + e);
 				break;
+			case "prefs":
+				if (System.IO.File.Exists(PlayerPrefs.FilePath))
+					foreach (var saved in System.IO.File.ReadAllLines(PlayerPrefs.FilePath))
+						Engine.Print("prefs: " + saved);
+				break;
 			default:
 				Engine.Print("error: unknown command " + words[0]);
 				break;
@@ -115,26 +139,17 @@ public static class Example
 	static void Screen()
 	{
 		Engine.Print("screen: " + Application.loadedLevelName);
-		foreach (var go in Engine.Objects.Where(o => o.GetComponent<UIPanelManager>() != null && Shown(o)))
-			Engine.Print("panels: " + string.Join(", ", Engine.Objects.Where(p => p.transform.parent == go.transform && Shown(p)).Select(p => p.name)));
+		foreach (var go in Engine.Objects.Where(o => o.GetComponent<UIPanelManager>() != null && o.activeInHierarchy))
+			Engine.Print("panels: " + string.Join(", ", Engine.Objects.Where(p => p.transform.parent == go.transform && p.activeInHierarchy).Select(p => p.name)));
 		foreach (var go in Engine.Objects)
 		{
 			var toggle = go.GetComponent<UIStateToggleBtn>();
-			if (toggle != null && Shown(go))
+			if (toggle != null && go.activeInHierarchy)
 				Engine.Print("  " + Path(go) + ": [" + toggle.StateName + "]");
 			var text = go.GetComponent<SpriteText>();
-			if (text != null && Shown(go) && !text.IsHidden() && text.Color.a > 0 && !string.IsNullOrEmpty(text.Text))
+			if (text != null && go.activeInHierarchy && !text.IsHidden() && text.Color.a > 0 && !string.IsNullOrEmpty(text.Text))
 				Engine.Print("  " + Path(go) + ": " + text.Text.Trim().Replace("\r", "").Replace("\n", " / "));
 		}
-	}
-
-	// Active itself and all its parents.
-	static bool Shown(GameObject go)
-	{
-		for (var t = go.transform; t != null; t = t.parent)
-			if (!t.gameObject.active)
-				return false;
-		return true;
 	}
 
 	static string Path(GameObject go)

@@ -68,14 +68,12 @@ namespace UnityEngine
 		public static float time { get { return (float)_time; } }
 		public static float realtimeSinceStartup { get { return (float)_realtime; } }
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get; private set; }
 
 		internal static void BeginFrame()
 		{
 			_realtime += Frame;
 			deltaTime = Frame * timeScale;
 			_time += deltaTime;
-			frameCount++;
 		}
 
 		internal static void Reset()
@@ -83,7 +81,6 @@ namespace UnityEngine
 			_time = _realtime = 0;
 			deltaTime = 0;
 			timeScale = 1f;
-			frameCount = 0;
 		}
 	}
 

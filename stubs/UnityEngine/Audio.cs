@@ -1,5 +1,5 @@
 // Stand-in for Unity's audio (engine): AudioSource, AudioClip, AudioListener. Clips are blank placeholders with a
-// length; a playing source is "playing" for that much real time and prints "sound: <object name>".
+// length; a playing source is "playing" for that much real time and prints "sound: <object name>" unless the listener is muted.
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public float length { get; private set; }
 		public int samples { get { return (int)(length * Frequency); } }
-		public int frequency { get { return Frequency; } }
 	}
 
 	public sealed class AudioListener : Behaviour
@@ -35,7 +34,8 @@ namespace UnityEngine
 		public void Play()
 		{
 			_startedAt = Time.realtimeSinceStartup;
-			Engine.Print("sound: " + gameObject.name);
+			if (AudioListener.volume > 0)
+				Engine.Print("sound: " + gameObject.name);
 		}
 
 		public void Stop() { _startedAt = -1; }

@@ -48,7 +48,7 @@ namespace UnityEngine
 			if (index < 0)
 				throw new ArgumentException("no scene registered as " + name);
 			foreach (GameObject go in objects.ToArray())
-				if (!go.destroyed && go.transform.parent == null && !go.kept)
+				if (!go.destroyed && (object)go.transform.parent == null && !go.kept)
 					DestroyNow(go);
 			objects.RemoveAll(o => o.destroyed);
 			Application.loadedLevelName = name;
@@ -64,7 +64,7 @@ namespace UnityEngine
 				building = false;
 			}
 			foreach (GameObject go in objects.ToArray())
-				if (go.transform.parent == null)
+				if ((object)go.transform.parent == null)
 					Refresh(go);
 		}
 
@@ -74,7 +74,7 @@ namespace UnityEngine
 				Frame();
 		}
 
-		// One frame of 1/60 s: Start, FixedUpdate and physics (while time runs), Update, LateUpdate, OnGUI,
+		// One frame of 1/60 s: Start, FixedUpdate and physics (while time runs), Update, OnGUI,
 		// then the deferred Destroy and Application.LoadLevel.
 		public static void Frame()
 		{
@@ -92,7 +92,6 @@ namespace UnityEngine
 				Time.deltaTime = deltaTime;
 			}
 			Broadcast("Update");
-			Broadcast("LateUpdate");
 			Input.inGui = true;
 			Broadcast("OnGUI");
 			Input.inGui = false;
@@ -196,25 +195,26 @@ namespace UnityEngine
 			MethodInfo method = withValue && found[1] != null ? found[1] : found[0] ?? found[1];
 			if (method == null)
 				return;
-			object[] args = null;
-			if (method == found[1])
-			{
-				Type type = method.GetParameters()[0].ParameterType;
-				if (value == null || type.IsInstanceOfType(value))
-					args = new[] { value ?? (type.IsValueType ? Activator.CreateInstance(type) : null) };
-				else if (type.IsEnum)
-					args = new[] { Enum.Parse(type, value.ToString()) };
-				else
-					args = new[] { Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture) };
-			}
 			try
 			{
+				object[] args = null;
+				if (method == found[1])
+				{
+					Type type = method.GetParameters()[0].ParameterType;
+					if (value == null || type.IsInstanceOfType(value))
+						args = new[] { value ?? (type.IsValueType ? Activator.CreateInstance(type) : null) };
+					else if (type.IsEnum)
+						args = new[] { Enum.Parse(type, value.ToString()) };
+					else
+						args = new[] { Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture) };
+				}
 				method.Invoke(script, args);
 			}
-			catch (TargetInvocationException e)
+			catch (Exception e)
 			{
-				Exceptions.Add(e.InnerException);
-				Console.Error.WriteLine("exception in " + script.GetType().Name + "." + name + ": " + e.InnerException);
+				Exception error = e is TargetInvocationException ? e.InnerException : e;
+				Exceptions.Add(error);
+				Console.Error.WriteLine("exception in " + script.GetType().Name + "." + name + ": " + error);
 			}
 		}
 
@@ -261,7 +261,7 @@ namespace UnityEngine
 						Finish(c);
 				foreach (Transform t in all)
 					t._gameObject.destroyed = true;
-				if (go.transform.parent != null)
+				if ((object)go.transform.parent != null)
 					RemoveRef(go.transform.parent.children, go.transform);
 			}
 			else if (obj is Component c && !(c is Transform))
@@ -321,11 +321,11 @@ namespace UnityEngine
 		public static GameObject FindPath(string path)
 		{
 			string[] parts = path.Split('/');
-			GameObject root = objects.FirstOrDefault(o => !o.destroyed && o.transform.parent == null && o.name == parts[0]);
-			Transform t = root == null ? null : root.transform;
-			for (int i = 1; i < parts.Length && t != null; i++)
+			GameObject root = objects.FirstOrDefault(o => !o.destroyed && (object)o.transform.parent == null && o.name == parts[0]);
+			Transform t = (object)root == null ? null : root.transform;
+			for (int i = 1; i < parts.Length && (object)t != null; i++)
 				t = t.FindChild(parts[i]);
-			return t == null ? null : t.gameObject;
+			return (object)t == null ? null : t.gameObject;
 		}
 
 		// Clones the hierarchy with its components; references inside it point to the clone.

@@ -8,7 +8,7 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static bool _pendingDown, _pendingUp, _down, _up, _held;
+		static bool _pendingDown, _pendingUp, _down, _up;
 		static readonly List<KeyCode> _pendingKeys = new List<KeyCode>(), _keys = new List<KeyCode>();
 		internal static bool inGui;
 
@@ -26,7 +26,6 @@ namespace UnityEngine
 		{
 			_down = _pendingDown;
 			_up = _pendingUp;
-			_held = _down || (_held && !_up);
 			_pendingDown = _pendingUp = false;
 			_keys.Clear();
 			_keys.AddRange(_pendingKeys);
@@ -36,7 +35,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			_pendingDown = _pendingUp = _down = _up = _held = inGui = false;
+			_pendingDown = _pendingUp = _down = _up = inGui = false;
 			_pendingKeys.Clear();
 			_keys.Clear();
 		}
@@ -44,7 +43,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return Engine.MousePosition; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && _down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && _up; }
-		public static bool GetMouseButton(int button) { return button == 0 && _held; }
 		public static bool GetKey(KeyCode key) { return _keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return _keys.Contains(key); }
 	}
@@ -89,7 +87,7 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 
 		// The first live camera on an object tagged "MainCamera".
-		public static Camera main
+		public static Camera mainCamera
 		{
 			get
 			{
@@ -101,8 +99,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-
-		public static Camera mainCamera { get { return main; } }
 
 		// Orthographic: orthographicSize world units from the centre to the top edge of the screen.
 		public Vector3 ScreenToWorldPoint(Vector3 position)

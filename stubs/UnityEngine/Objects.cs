@@ -13,8 +13,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return _name; } set { _name = value; } }
 
-		public int GetInstanceID() { return id; }
-
 		// Unity's null: a destroyed object equals null.
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 
@@ -55,7 +53,6 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component { return _gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() where T : Component { return _gameObject.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>() where T : Component { return _gameObject.GetComponentsInChildren<T>(); }
-		public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
 
 		// Whether the component should get messages now (its object active in the hierarchy, enabled).
@@ -89,8 +86,6 @@ namespace UnityEngine
 		internal bool kept;
 		readonly Transform _transform;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -118,7 +113,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				for (Transform t = _transform; t != null; t = t.parent)
+				for (Transform t = _transform; (object)t != null; t = t._parent)
 					if (!t._gameObject._active || t._gameObject.destroyed)
 						return false;
 				return true;
@@ -141,12 +136,7 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component
 		{
-			return (T)AddComponent(typeof(T));
-		}
-
-		public Component AddComponent(Type type)
-		{
-			var component = (Component)Activator.CreateInstance(type, true);
+			var component = (T)Activator.CreateInstance(typeof(T), true);
 			component._gameObject = this;
 			components.Add(component);
 			Engine.Refresh(this);
@@ -158,14 +148,6 @@ namespace UnityEngine
 			foreach (Component c in components)
 				if (c is T t && !c.destroyed)
 					return t;
-			return null;
-		}
-
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in components)
-				if (type.IsInstanceOfType(c) && !c.destroyed)
-					return c;
 			return null;
 		}
 
@@ -205,16 +187,18 @@ namespace UnityEngine
 				CollectInChildren(child, list);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
+		public void SendMessage(string methodName) { Send(methodName, null, false); }
 
 		// Calls methodName on every script of this object that has it with one parameter or none.
-		public void SendMessage(string methodName, object value)
+		public void SendMessage(string methodName, object value) { Send(methodName, value, true); }
+
+		void Send(string methodName, object value, bool withValue)
 		{
 			if (!activeInHierarchy)
 				return;
 			foreach (Component c in components.ToArray())
 				if (c is MonoBehaviour script && !c.destroyed)
-					Engine.Call(script, methodName, value, true);
+					Engine.Call(script, methodName, value, withValue);
 		}
 
 		// Active objects by name.
@@ -230,7 +214,7 @@ namespace UnityEngine
 	public class Transform : Component
 	{
 		internal readonly List<Transform> children = new List<Transform>();
-		Transform _parent;
+		internal Transform _parent;
 		Vector3 _localPosition;
 		Quaternion _localRotation = Quaternion.identity;
 		Vector3 _localScale = Vector3.one;
@@ -240,16 +224,18 @@ namespace UnityEngine
 			get { return _parent; }
 			set
 			{
+				if (ReferenceEquals(value, _parent))
+					return;
 				// Unity keeps the world position, rotation and scale.
 				Vector3 position = this.position, scale = lossyScale;
 				Quaternion rotation = this.rotation;
-				if (_parent != null)
+				if ((object)_parent != null)
 					Engine.RemoveRef(_parent.children, this);
 				_parent = value;
-				if (value != null)
+				if ((object)value != null)
 					value.children.Add(this);
 				this.rotation = rotation;
-				Vector3 parentScale = value == null ? Vector3.one : value.lossyScale;
+				Vector3 parentScale = (object)value == null ? Vector3.one : value.lossyScale;
 				_localScale = new Vector3(Divide(scale.x, parentScale.x), Divide(scale.y, parentScale.y), Divide(scale.z, parentScale.z));
 				this.position = position;
 				Engine.Refresh(_gameObject);
@@ -258,7 +244,7 @@ namespace UnityEngine
 
 		static float Divide(float a, float b) { return b == 0 ? 0 : a / b; }
 
-		public Transform root { get { return _parent == null ? this : _parent.root; } }
+		public Transform root { get { return (object)_parent == null ? this : _parent.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
@@ -274,14 +260,14 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
 		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
 		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-		public Vector3 lossyScale { get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); } }
+		public Vector3 lossyScale { get { return (object)_parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); } }
 
 		public Vector3 position
 		{
-			get { return _parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
+			get { return (object)_parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
 			set
 			{
-				if (_parent == null)
+				if ((object)_parent == null)
 				{
 					_localPosition = value;
 					return;
@@ -293,12 +279,11 @@ namespace UnityEngine
 
 		public Quaternion rotation
 		{
-			get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
-			set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+			get { return (object)_parent == null ? _localRotation : _parent.rotation * _localRotation; }
+			set { _localRotation = (object)_parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 
 		// Around the object's own axes (Space.Self).
 		public void Rotate(Vector3 eulerAngles) { _localRotation = _localRotation * Quaternion.Euler(eulerAngles); }
@@ -307,7 +292,7 @@ namespace UnityEngine
 		internal void CopyFrom(Transform source, Transform parent)
 		{
 			_parent = parent;
-			if (parent != null)
+			if ((object)parent != null)
 				parent.children.Add(this);
 			_localPosition = source._localPosition;
 			_localRotation = source._localRotation;

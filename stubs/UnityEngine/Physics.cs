@@ -17,10 +17,10 @@ namespace UnityEngine
 		{
 			get
 			{
-				for (Transform t = transform; t != null; t = t.parent)
+				for (Transform t = transform; (object)t != null; t = t.parent)
 				{
 					Rigidbody body = t.gameObject.GetComponent<Rigidbody>();
-					if (body != null)
+					if ((object)body != null)
 						return body;
 				}
 				return null;
@@ -93,16 +93,10 @@ namespace UnityEngine
 
 	public class Collision
 	{
-		internal Collision(Collider other, Rigidbody body)
-		{
-			collider = other;
-			rigidbody = body;
-		}
+		internal Collision(Collider other) { collider = other; }
 
 		public Collider collider { get; private set; }
-		public Rigidbody rigidbody { get; private set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public static class Physics
@@ -123,7 +117,7 @@ namespace UnityEngine
 		{
 			public Collider collider;
 			public Rigidbody body;
-			public bool Dynamic { get { return body != null && !body.isKinematic; } }
+			public bool Dynamic { get { return (object)body != null && !body.isKinematic; } }
 		}
 
 		// One fixed step: move the bodies, push them out of solids, then tell the scripts about contacts and triggers.
@@ -147,7 +141,7 @@ namespace UnityEngine
 			var contacts = new Dictionary<long, Collider[]>();
 			var triggers = new Dictionary<long, Collider[]>();
 			foreach (Shape a in shapes)
-				if (a.body != null)
+				if ((object)a.body != null)
 					foreach (Shape b in shapes)
 						if (b.body != a.body && (a.collider.isTrigger || b.collider.isTrigger ? Overlap(a.collider, b.collider, 0) : a.Dynamic && Overlap(a.collider, b.collider, Touch)))
 							(a.collider.isTrigger || b.collider.isTrigger ? triggers : contacts)[Key(a.collider, b.collider)] = new[] { a.collider, b.collider };
@@ -181,10 +175,10 @@ namespace UnityEngine
 				Collider self = pair[i], other = pair[1 - i];
 				if (!Live(self) || !Live(other))
 					continue;
-				object arg = message.StartsWith("OnCollision") ? new Collision(other, other.attachedRigidbody) : (object)other;
+				object arg = message.StartsWith("OnCollision") ? new Collision(other) : (object)other;
 				Rigidbody body = self.attachedRigidbody;
 				SendTo(self.gameObject, message, arg);
-				if (body != null && body.gameObject != self.gameObject)
+				if ((object)body != null && body.gameObject != self.gameObject)
 					SendTo(body.gameObject, message, arg);
 			}
 		}
@@ -241,7 +235,7 @@ namespace UnityEngine
 				}
 		}
 
-		static Vector3 Axis(int axis) { return axis == 0 ? Vector3.right : Vector3.up; }
+		static Vector3 Axis(int axis) { return axis == 0 ? new Vector3(1, 0, 0) : new Vector3(0, 1, 0); }
 
 		// Zeroes the velocity on the axis if it points into the solid (the push goes along sign).
 		static void Stop(Rigidbody body, int axis, float sign)

@@ -12,7 +12,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public byte[] bytes { get; internal set; }
-		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 	}
 
 	public static class Resources
@@ -28,7 +27,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Lines "key<TAB>type<TAB>value" (type int, float or string; tabs, newlines and backslashes escaped).
+	// Lines "key<TAB>type<TAB>value" (type int or string; tabs, newlines and backslashes escaped).
 	public static class PlayerPrefs
 	{
 		static string _filePath = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? "playerprefs.txt";
@@ -55,8 +54,7 @@ namespace UnityEngine
 							if (parts.Length != 3)
 								continue;
 							string key = Unescape(parts[0]), value = Unescape(parts[2]);
-							_values[key] = parts[1] == "int" ? int.Parse(value, CultureInfo.InvariantCulture)
-								: parts[1] == "float" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
+							_values[key] = parts[1] == "int" ? int.Parse(value, CultureInfo.InvariantCulture) : (object)value;
 						}
 				}
 				return _values;
@@ -81,7 +79,7 @@ namespace UnityEngine
 
 		public static void Save()
 		{
-			var lines = Values.Select(p => Escape(p.Key) + "\t" + (p.Value is int ? "int" : p.Value is float ? "float" : "string") + "\t"
+			var lines = Values.Select(p => Escape(p.Key) + "\t" + (p.Value is int ? "int" : "string") + "\t"
 				+ Escape(Convert.ToString(p.Value, CultureInfo.InvariantCulture)));
 			string dir = Path.GetDirectoryName(Path.GetFullPath(_filePath));
 			Directory.CreateDirectory(dir);
@@ -98,13 +96,10 @@ namespace UnityEngine
 
 		public static int GetInt(string key) { return Get(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
 		public static string GetString(string key) { return Get(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
 		public static void DeleteAll()
 		{
