@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Base of the tests: a clean engine with the example's scenes, a fresh PlayerPrefs file and the printed lines.
+public abstract class GameTest : IDisposable
+{
+	static bool _registered;
+	readonly string _prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+	protected readonly List<string> Printed = new List<string>();
+
+	protected GameTest()
+	{
+		if (!_registered)
+		{
+			Example.RegisterScenes();
+			_registered = true;
+		}
+		PlayerPrefs.FilePath = _prefs;
+		Engine.Reset();
+		NewRun();
+		Engine.Output = Printed.Add;
+	}
+
+	// A new run of the program: the menu's one-time set-up runs again and GameManager's lazily made
+	// managers read PlayerPrefs afresh.
+	protected static void NewRun()
+	{
+		typeof(MenuScript).GetField("_doneInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		foreach (var name in new[] { "_levelManager", "_itemsManager", "_skillsManager", "_score" })
+			typeof(GameManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	// Runs typed commands as the example does.
+	protected void Run(params string[] commands)
+	{
+		foreach (var command in commands)
+			Example.Command(command);
+	}
+
+	protected bool Saw(string line)
+	{
+		return Printed.Any(p => p.Contains(line));
+	}
+
+	public void Dispose()
+	{
+		Engine.Output = Console.WriteLine;
+		File.Delete(_prefs);
+	}
+}
