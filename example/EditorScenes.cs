@@ -85,75 +85,53 @@ static class EditorScenes
 		// The player first: the level file must start with it.
 		Place(ReusableObjectType.Player, "Player", 0, 1);
 
-		// The floor: slot i is the platform at x 4i; the specials take every other slot from slot 2.
-		var path = new List<ReusableObjectType>();
-		var names = new List<string>();
-		var above = new List<KeyValuePair<ReusableObjectType, string>>();
+		// The floor: slot i is the platform at x 4i; the special platforms take every other slot from
+		// slot 2. Bridges and doors go high above, their triggers into the floor.
+		var path = new List<(ReusableObjectType type, string name)>();
+		var above = new List<(ReusableObjectType type, string name)>();
 		foreach (var special in specials)
 		{
-			switch (special)
+			if (special == "Teleport")
 			{
-				case "Teleport":
-					path.Add(ReusableObjectType.TeleportPlatform);
-					names.Add("TeleportA");
-					path.Add(ReusableObjectType.TeleportPlatform);
-					names.Add("TeleportB");
-					break;
-				case "Bridge":
-					path.Add(ReusableObjectType.BridgeTriggerPlatform);
-					names.Add("Bridge1Trigger");
-					above.Add(new KeyValuePair<ReusableObjectType, string>(ReusableObjectType.BridgePlatform, "Bridge1"));
-					break;
-				case "Door":
-					path.Add(ReusableObjectType.DoorTriggerPlatform);
-					names.Add("Door1Trigger");
-					above.Add(new KeyValuePair<ReusableObjectType, string>(ReusableObjectType.DoorPlatform, "Door1"));
-					break;
-				default:
-					var type = (ReusableObjectType)System.Enum.Parse(typeof(ReusableObjectType), special == "Tutorial" ? "TutorialTrigger" : special);
-					if (type.ToString().EndsWith("Platform") && System.Array.IndexOf(Above, type) < 0)
-					{
-						path.Add(type);
-						names.Add(special);
-					}
-					else if (System.Array.IndexOf(Above, type) >= 0)
-						above.Add(new KeyValuePair<ReusableObjectType, string>(type, special));
-					break;
+				path.Add((ReusableObjectType.TeleportPlatform, "TeleportA"));
+				path.Add((ReusableObjectType.TeleportPlatform, "TeleportB"));
 			}
+			else if (special == "Bridge" || special == "Door")
+			{
+				path.Add((Kind(special + "TriggerPlatform"), special + "1Trigger"));
+				above.Add((Kind(special + "Platform"), special + "1"));
+			}
+			else if (System.Array.IndexOf(Above, Kind(special)) >= 0)
+				above.Add((Kind(special), special));
+			else if (special.EndsWith("Platform"))
+				path.Add((Kind(special), special));
 		}
 
-		bool bossX2 = System.Array.IndexOf(specials, "BossX2") >= 0;
-		bool bossX3 = System.Array.IndexOf(specials, "BossX3") >= 0;
-		int vortexSlot = bossX2 || bossX3 ? 10 : System.Math.Max(7, 2 * path.Count + 3);
-		int firstSlot = bossX3 ? -9 : 0;
+		bool boss = System.Array.IndexOf(specials, "BossX2") >= 0 || System.Array.IndexOf(specials, "BossX3") >= 0;
+		int vortexSlot = boss ? 10 : System.Math.Max(7, 2 * path.Count + 3);
+		int firstSlot = System.Array.IndexOf(specials, "BossX3") >= 0 ? -9 : 0;
 		for (int slot = firstSlot; slot <= vortexSlot + 1; slot++)
 		{
 			int k = slot / 2 - 1;
-			if (slot >= 2 && slot % 2 == 0 && k < path.Count)
-				Place(path[k], names[k], 4 * slot, 0);
-			else
+			if (slot < 2 || slot % 2 == 1 || k >= path.Count)
 				Place(ReusableObjectType.NormalPlatform, "NormalPlatform", 4 * slot, 0);
+			else if (path[k].type == ReusableObjectType.TeleportPlatform)
+				// TeleportA and TeleportB send the player to each other.
+				Place(path[k].type, path[k].name, 4 * slot, 0).GetComponent<TeleportPlatform>()._otherTeleportPlatformName = path[k].name == "TeleportA" ? "TeleportB" : "TeleportA";
+			else
+				Place(path[k].type, path[k].name, 4 * slot, 0);
 		}
 		float vortexX = 4 * vortexSlot;
 		Place(ReusableObjectType.Vortex, "Vortex", vortexX, 1.14f);
 
-		// TeleportA and TeleportB send the player to each other.
-		foreach (var go in Engine.Objects)
-		{
-			var teleport = go.GetComponent<TeleportPlatform>();
-			if (teleport != null && go.transform.parent == null && go.activeInHierarchy)
-				teleport._otherTeleportPlatformName = go.name == "TeleportA" ? "TeleportB" : "TeleportA";
-		}
-
 		for (int i = 0; i < above.Count; i++)
-			Place(above[i].Key, above[i].Value, 8 + 6 * i, 16);
+			Place(above[i].type, above[i].name, 8 + 6 * i, 16);
 
 		// Nuts along the path: plain ones and the golden nuts A, B and C in turn.
 		string[] nuts = { "Nut", "GoldenNutA", "Nut", "GoldenNutB", "Nut", "GoldenNutC" };
 		for (int i = 0; i < nuts.Length; i++)
 		{
-			var type = (ReusableObjectType)System.Enum.Parse(typeof(ReusableObjectType), nuts[i]);
-			Place(type, nuts[i], 6 + i * (vortexX - 12) / 5, 1.5f);
+			Place(Kind(nuts[i]), nuts[i], 6 + i * (vortexX - 12) / 5, 1.5f);
 		}
 
 		// Two scenery pieces; over all levels every kind of scenery appears.
@@ -234,6 +212,11 @@ static class EditorScenes
 		foreach (var type in new[] { ReusableObjectType.BossX2WalkTrigger, ReusableObjectType.BossX2ShootTrigger, ReusableObjectType.BossX2ShootTarget,
 			ReusableObjectType.BossX2SawTrigger, ReusableObjectType.BossX2SawTarget })
 			Place(type, type.ToString(), 0, 40);
+	}
+
+	static ReusableObjectType Kind(string name)
+	{
+		return (ReusableObjectType)System.Enum.Parse(typeof(ReusableObjectType), name);
 	}
 
 	// An instance of the kind's prefab, named and placed.

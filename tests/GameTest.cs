@@ -28,11 +28,13 @@ public abstract class GameTest : IDisposable
 		Engine.Output = Printed.Add;
 	}
 
-	// A new run of the program: the menu's one-time set-up runs again and GameManager's lazily made
-	// managers read PlayerPrefs afresh.
+	// A new run of the program: statics that outlive Engine.Reset start afresh (the menu's one-time set-up,
+	// GameManager's lazily made managers that read PlayerPrefs and the level files).
 	protected static void NewRun()
 	{
 		typeof(MenuScript).GetField("_doneInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(MenuScript).GetField("_firstTimeUnpause", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+		GameManager.IsPirated = GameManager.QuitWhenClose = false;
 		foreach (var name in new[] { "_levelManager", "_itemsManager", "_skillsManager", "_score" })
 			typeof(GameManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
