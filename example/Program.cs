@@ -22,6 +22,9 @@ public static class Example
 	{
 		RegisterScenes();
 		Engine.LoadScene("menu");
+		// as the player starts, the OS tells the app it is not paused
+		foreach (var go in Engine.Objects.ToArray())
+			go.SendMessage("OnApplicationPause", false);
 		Engine.Frames(3);
 		Command("screen");
 		string line;
