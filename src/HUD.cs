@@ -177,6 +177,11 @@ public class HUD : MonoBehaviour
 			_player = GameObject.Find("Player").GetComponent<Player>();
 		}
 
+		if (_player.MyActionState != Player.ActionState.NotDie)
+		{
+			return;
+		}
+
 		if (GameManager.ItemsManager[ItemType.Checkpoint].Use(1))
 		{
 			GameManager.FX_Checkpoint.PlayFX();

@@ -34,7 +34,8 @@ public abstract class GameTest : IDisposable
 	{
 		typeof(MenuScript).GetField("_doneInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		typeof(MenuScript).GetField("_firstTimeUnpause", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-		GameManager.IsPirated = GameManager.QuitWhenClose = false;
+		GameManager.IsPirated = GameManager.QuitWhenClose = GameManager.IsShieldOn = false;
+		GameManager.IsPaused = GameManager.IsTutorialTip = false;
 		foreach (var name in new[] { "_levelManager", "_itemsManager", "_skillsManager", "_score" })
 			typeof(GameManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
