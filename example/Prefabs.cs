@@ -199,12 +199,14 @@ static class Prefabs
 	}
 
 	// The child whose trigger tells its parent about a shielded player (KilledByShield). Its own
-	// kinematic body keeps its trigger messages away from a parent that has a rigidbody.
-	static void ShieldCollider(GameObject parent, float width, float height)
+	// kinematic body keeps its trigger messages away from a parent that has a rigidbody (ownBody false:
+	// it is part of its parent's body).
+	static void ShieldCollider(GameObject parent, float width, float height, bool ownBody = true)
 	{
 		var go = Build.Obj("ShieldAffectedCollider", parent);
 		Box(go, width, height, true);
-		Body(go, 1, false, true);
+		if (ownBody)
+			Body(go, 1, false, true);
 		go.AddComponent<ShieldAffectedCollider>();
 	}
 
@@ -307,16 +309,17 @@ static class Prefabs
 
 	static void BuildHazards()
 	{
-		// Piston: a solid head on a kinematic body, the trigger inside it that smashes, and the bot
-		// (the part it leaves behind) instantiated once per piston.
+		// Piston: a 2 x 2 head on a kinematic body: its top is solid (the safe top a player can stand
+		// on), the rest is the trigger that smashes a player it strikes down on. The bot (the part it
+		// leaves behind) is instantiated once per piston.
 		var bot = Build.Obj("PistonBot", _set.Root);
 		Sprite(bot, "with*", "without*").SetSize(2, 2);
 		var piston = Prefab(ReusableObjectType.Piston, "Piston");
 		Sprite(piston, "idle*", "smash");
 		Fx(piston, 0.3f);
 		Body(piston, 1, false, true);
-		Box(piston, 2, 2);
-		Box(Build.Obj("InsideCollider", piston), 1.6f, 1.6f, true);
+		Box(piston, 2, 0.5f).center = new Vector3(0, 0.75f, 0);
+		Box(Build.Obj("InsideCollider", piston, 0, -0.25f), 1.8f, 1.5f, true);
 		ShieldCollider(piston, 2.4f, 2.4f);
 		piston.AddComponent<Piston>()._pistonBotPrefab = bot;
 
@@ -343,13 +346,14 @@ static class Prefabs
 		script._circularSawPathPrefab = path;
 		script._circularSawMiniPrefab = mini;
 
+		// Shock areas hum (a looping sound) while they are active.
 		var shock = Prefab(ReusableObjectType.ShockArea);
 		Sprite(shock, "active*");
-		Fx(shock, 1);
+		Fx(shock, 1).GetComponent<AudioSource>().loop = true;
 		shock.AddComponent<ShockArea>();
 		var smallShock = Prefab(ReusableObjectType.ShockAreaSmall);
 		Sprite(smallShock, "active*");
-		Fx(smallShock, 1);
+		Fx(smallShock, 1).GetComponent<AudioSource>().loop = true;
 		smallShock.AddComponent<ShockAreaSmall>();
 	}
 
@@ -389,8 +393,11 @@ static class Prefabs
 	{
 		var missile = Prefab(ReusableObjectType.BossX3Missile, "BossX3Missile");
 		Sprite(missile, "idle*", "explode");
+		// A kinematic body, so that it meets walls; its shield collider is part of it (a body of its
+		// own would meet the missile itself and blow it up at launch).
 		Box(missile, 0.8f, 0.4f, true);
-		ShieldCollider(missile, 1.4f, 1);
+		Body(missile, 1, false, true);
+		ShieldCollider(missile, 1.4f, 1, false);
 		missile.AddComponent<BossX3Missile>();
 
 		var boss = Prefab(ReusableObjectType.BossX3, "BossX3");
