@@ -84,8 +84,19 @@ public static class Example
 					Engine.Print("error: no button " + rest);
 					break;
 				}
+				// A tap on a button of the gameplay HUD reaches the game too: for that frame the finger is
+				// down where the HUD's camera shows the button (HUD.IsGameTouch keeps it from the player).
+				var hud = target.transform.parent == null ? null : target.transform.parent.GetComponent<HUD>();
+				var mouse = Engine.MousePosition;
+				var at = hud == null ? mouse : ScreenPoint(target.transform.position, hud.transform.parent.GetComponent<Camera>());
 				if (target.activeInHierarchy && button.Press())
+				{
+					Engine.MousePosition = at;
+					if (hud != null)
+						Engine.Touch(true);
 					Engine.Frame();
+					Engine.MousePosition = mouse;
+				}
 				else
 					Engine.Print("error: " + rest + " is inactive");
 				break;
@@ -153,6 +164,17 @@ public static class Example
 			if (text != null && go.activeInHierarchy && !text.IsHidden() && text.Color.a > 0 && !string.IsNullOrEmpty(text.Text))
 				Engine.Print("  " + Path(go) + ": " + text.Text.Trim().Replace("\r", "").Replace("\n", " / "));
 		}
+		// The looping sounds playing (music, hums) and their volume.
+		foreach (var source in Engine.Objects.Select(o => o.GetComponent<AudioSource>()).Where(a => a != null && a.loop && a.isPlaying))
+			Engine.Print("  playing: " + source.gameObject.name + " (volume " + source.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + ")");
+	}
+
+	// Where an orthographic camera shows a world point, in screen pixels.
+	static Vector3 ScreenPoint(Vector3 world, Camera camera)
+	{
+		var unit = camera.orthographicSize / (UnityEngine.Screen.height / 2f);
+		var c = camera.transform.position;
+		return new Vector3(UnityEngine.Screen.width / 2f + (world.x - c.x) / unit, UnityEngine.Screen.height / 2f + (world.y - c.y) / unit, 0);
 	}
 
 	static string Path(GameObject go)

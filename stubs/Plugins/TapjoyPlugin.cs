@@ -1,6 +1,7 @@
 // Stand-in for the Tapjoy Android plugin (offer wall, featured app, display ads, tap points): the offer
-// wall opens nothing and pays nothing; no ad is ever loaded; the plugin never calls back by itself (the
-// example can send the callbacks to the handler object by name). Tap points start at 0.
+// wall opens nothing and pays nothing; no ad is ever loaded (a featured app ad shows empty); the plugin
+// never calls back by itself (the example can send the callbacks to the handler object by name). Tap
+// points start at 0.
 public static class TapjoyPlugin
 {
 	static int _tapPoints;
@@ -34,6 +35,7 @@ public static class TapjoyPlugin
 
 	public static void ShowFeaturedAppFullScreenAd()
 	{
+		UnityEngine.Engine.Print("tapjoy: featured app ad, none loaded");
 	}
 
 	public static void ShowDisplayAd()

@@ -75,9 +75,12 @@ namespace UnityEngine
 		}
 
 		// One frame of 1/60 s: Start, FixedUpdate and physics (while time runs), Update, OnGUI,
-		// then the deferred Destroy and Application.LoadLevel.
+		// then the deferred Destroy and Application.LoadLevel. What scripts asked for between frames
+		// (called by the host: a tap, an OS message) is done first: Unity would have run those calls
+		// inside a frame and done it at that frame's end, before any further Update.
 		public static void Frame()
 		{
+			EndFrame();
 			Time.BeginFrame();
 			Input.BeginFrame();
 			RunStarts();
@@ -95,6 +98,12 @@ namespace UnityEngine
 			Input.inGui = true;
 			Broadcast("OnGUI");
 			Input.inGui = false;
+			EndFrame();
+		}
+
+		// The deferred Destroy, then Application.LoadLevel.
+		static void EndFrame()
+		{
 			while (toDestroy.Count > 0)
 			{
 				Object[] batch = toDestroy.ToArray();
