@@ -52,4 +52,31 @@ static class Build
 			sprite.AddAnim(anim);
 		return sprite;
 	}
+
+	// A visible text under parent (what the inspector would have typed in).
+	public static SpriteText Label(GameObject parent, string text, string name = "Label")
+	{
+		var label = Text(name, parent);
+		label.Text = text;
+		return label;
+	}
+
+	public static UIButton LabeledButton(string name, GameObject parent, MonoBehaviour script, string method, string text, float x = 0, float y = 0)
+	{
+		var button = Button(name, parent, script, method, x, y);
+		Label(button.gameObject, text);
+		return button;
+	}
+
+	// Pop-up root: Script, labels, three buttons and the camera that slides in; returns that camera.
+	public static Camera Popup(GameObject popup)
+	{
+		var script = Obj("Script", popup).AddComponent<PopupScript>();
+		Text("TitleLabel", popup);
+		Text("ContentLabel", popup);
+		Sprite("BlackBackground", popup);
+		foreach (var side in new[] { "Left", "Center", "Right" })
+			Text(side + "Label", Button(side + "Button", popup, script, side + "Click").gameObject);
+		return Obj("PopupCamera", popup, 0, -20, -10).AddComponent<Camera>();
+	}
 }

@@ -47,7 +47,7 @@ public static class GameplayScenes
 		BuildPause(menusCamera);
 		BuildLevelClear(menusCamera);
 
-		var popupCamera = BuildPopup(Build.Obj("Popup"));
+		var popupCamera = Build.Popup(Build.Obj("Popup"));
 		var ui = Build.Obj("UIManager").AddComponent<UIManager>();
 		ui.uiCameras = new EZCameraSettings[] { CameraSettings(popupCamera), CameraSettings(uiCamera) };
 
@@ -62,20 +62,6 @@ public static class GameplayScenes
 			Anims(Build.Obj("Hedgehog" + i, feeling.gameObject), "idle0*", "idle1*", "happy*", "sad*");
 		feeling.gameObject.AddComponent<HedgehogFeeling>();
 		Build.Sprite("CheckPointFlag", null).Hide(true);
-	}
-
-	static SpriteText Label(GameObject parent, string text, string name = "Label")
-	{
-		var label = Build.Text(name, parent);
-		label.Text = text;
-		return label;
-	}
-
-	static UIButton LabeledButton(string name, GameObject parent, MonoBehaviour script, string method, string text, float x = 0, float y = 0)
-	{
-		var button = Build.Button(name, parent, script, method, x, y);
-		Label(button.gameObject, text);
-		return button;
 	}
 
 	// Looping animations (names ending in *) or 0.5 s ones.
@@ -100,10 +86,10 @@ public static class GameplayScenes
 	{
 		var hud = Build.Obj("HUD", menusCamera).AddComponent<HUD>();
 		var go = hud.gameObject;
-		LabeledButton("PauseButton", go, hud, "PauseClick", "Pause", 0, 8.5f);
-		LabeledButton("RestartButton", go, hud, "RestartClick", "Restart", 0, 8.5f);
-		Label(LabeledButton("CheckPointButton", go, hud, "CheckPointClick", "Checkpoint", 0, -8.5f).gameObject, "", "CheckpointLabel");
-		Label(LabeledButton("ShieldButton", go, hud, "ShieldClick", "Shield", 0, -8.5f).gameObject, "", "ShieldLabel");
+		Build.LabeledButton("PauseButton", go, hud, "PauseClick", "Pause", 0, 8.5f);
+		Build.LabeledButton("RestartButton", go, hud, "RestartClick", "Restart", 0, 8.5f);
+		Build.Label(Build.LabeledButton("CheckPointButton", go, hud, "CheckPointClick", "Checkpoint", 0, -8.5f).gameObject, "", "CheckpointLabel");
+		Build.Label(Build.LabeledButton("ShieldButton", go, hud, "ShieldClick", "Shield", 0, -8.5f).gameObject, "", "ShieldLabel");
 	}
 
 	static void BuildPause(GameObject menusCamera)
@@ -113,12 +99,12 @@ public static class GameplayScenes
 		var left = Build.Obj("LeftPanel", pause);
 		var sound = Build.Button<UIStateToggleBtn>("SoundButton", left, hud, "SoundClick");
 		sound.states = new[] { "on", "off" };
-		Label(sound.gameObject, "Sound");
-		Label(LabeledButton("SkipButton", left, hud, "SkipClick", "Skip").gameObject, "", "SkipLabel");
-		LabeledButton("MenuButton", left, hud, "MenuClick", "Menu");
+		Build.Label(sound.gameObject, "Sound");
+		Build.Label(Build.LabeledButton("SkipButton", left, hud, "SkipClick", "Skip").gameObject, "", "SkipLabel");
+		Build.LabeledButton("MenuButton", left, hud, "MenuClick", "Menu");
 		var main = Build.Obj("MainPanel", pause);
-		Label(main, "", "LevelLabel");
-		LabeledButton("ResumeButton", main, hud, "ResumeClick", "Resume");
+		Build.Label(main, "", "LevelLabel");
+		Build.LabeledButton("ResumeButton", main, hud, "ResumeClick", "Resume");
 		// Ad banners (two ads each) with their badges; a tap on a banner opens its ad.
 		foreach (var side in new[] { "Left", "Right" })
 		{
@@ -136,7 +122,7 @@ public static class GameplayScenes
 	{
 		var panel = Build.Obj("LevelClear", menusCamera);
 		var script = Build.Obj("Script", panel).AddComponent<LevelClearScript>();
-		Label(panel, "Level clear!", "TitleLabel");
+		Build.Label(panel, "Level clear!", "TitleLabel");
 		var left = Build.Obj("LeftPanel", panel);
 		foreach (var name in new[] { "NutsLabel", "TimeLabel", "PlatformsLabel", "TotalLabel", "BestTotalLabel" })
 			Build.Text(name, left);
@@ -148,24 +134,11 @@ public static class GameplayScenes
 			Anims(Build.Obj(name, right), "on*", "off*");
 		Anims(Build.Obj("Trophy", right), "bronze*", "silver*", "gold*", "diamond*");
 		Anims(Build.Obj("ClockEffect", right), "effect");
-		LabeledButton("NextButton", panel, script, "NextEvent", "Next");
-		LabeledButton("ReplayButton", panel, script, "ReplayEvent", "Replay");
-		LabeledButton("MenuButton", panel, script, "MenuEvent", "Menu");
-		LabeledButton("TwitterButton", panel, script, "TwitterEvent", "Twitter");
-		LabeledButton("FacebookButton", panel, script, "FacebookEvent", "Facebook");
-	}
-
-	// Pop-up root (same layout as the menu's): Script, labels, three buttons and the camera that
-	// slides in; returns that camera.
-	static Camera BuildPopup(GameObject popup)
-	{
-		var script = Build.Obj("Script", popup).AddComponent<PopupScript>();
-		Build.Text("TitleLabel", popup);
-		Build.Text("ContentLabel", popup);
-		Build.Sprite("BlackBackground", popup);
-		foreach (var side in new[] { "Left", "Center", "Right" })
-			Build.Text(side + "Label", Build.Button(side + "Button", popup, script, side + "Click").gameObject);
-		return Build.Obj("PopupCamera", popup, 0, -20, -10).AddComponent<Camera>();
+		Build.LabeledButton("NextButton", panel, script, "NextEvent", "Next");
+		Build.LabeledButton("ReplayButton", panel, script, "ReplayEvent", "Replay");
+		Build.LabeledButton("MenuButton", panel, script, "MenuEvent", "Menu");
+		Build.LabeledButton("TwitterButton", panel, script, "TwitterEvent", "Twitter");
+		Build.LabeledButton("FacebookButton", panel, script, "FacebookEvent", "Facebook");
 	}
 
 	// An effect: an AudioSource and the DefaultFX that plays its one clip.

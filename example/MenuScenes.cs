@@ -14,7 +14,7 @@ static class MenuScenes
 	{
 		MainCamera();
 		var loading = Build.Obj("Loading");
-		Label(loading, "Loading...");
+		Build.Label(loading, "Loading...");
 		loading.AddComponent<LoadingScript>();
 	}
 
@@ -29,7 +29,7 @@ static class MenuScenes
 		BuildStore(Build.Obj("Store", panels));
 		panels.AddComponent<UIPanelManager>().initialPanel = "Title";
 
-		var popupCamera = BuildPopup(Build.Obj("Popup"));
+		var popupCamera = Build.Popup(Build.Obj("Popup"));
 		var ui = Build.Obj("UIManager").AddComponent<UIManager>();
 		ui.uiCameras = new EZCameraSettings[] { CameraSettings(popupCamera), CameraSettings(mainCamera) };
 
@@ -56,21 +56,6 @@ static class MenuScenes
 		return settings;
 	}
 
-	// A visible text under parent (what the inspector would have typed in).
-	static SpriteText Label(GameObject parent, string text, string name = "Label")
-	{
-		var label = Build.Text(name, parent);
-		label.Text = text;
-		return label;
-	}
-
-	static UIButton LabeledButton(string name, GameObject parent, MonoBehaviour script, string method, string text, float x = 0, float y = 0)
-	{
-		var button = Build.Button(name, parent, script, method, x, y);
-		Label(button.gameObject, text);
-		return button;
-	}
-
 	static void BuildTitle(GameObject title)
 	{
 		var script = Build.Obj("Script", title).AddComponent<TitleScript>();
@@ -78,19 +63,19 @@ static class MenuScenes
 		Build.Obj("ResetButton", title);
 		var sound = Build.Button<UIStateToggleBtn>("SoundButton", title, script, "SoundClick", -12, -7);
 		sound.states = new[] { "on", "off", "disabled" };
-		LabeledButton("PlayButton", title, script, "PlayClick", "Play", 0, -3);
-		LabeledButton("CreditsButton", title, script, "CreditsClick", "Credits", -6, -7);
-		LabeledButton("StoreButton", title, script, "StoreClick", "Store", 6, -7);
-		LabeledButton("MoreGamesButton", title, script, "MoreGamesClick", "More Games", 12, -7);
+		Build.LabeledButton("PlayButton", title, script, "PlayClick", "Play", 0, -3);
+		Build.LabeledButton("CreditsButton", title, script, "CreditsClick", "Credits", -6, -7);
+		Build.LabeledButton("StoreButton", title, script, "StoreClick", "Store", 6, -7);
+		Build.LabeledButton("MoreGamesButton", title, script, "MoreGamesClick", "More Games", 12, -7);
 	}
 
 	static void BuildCredits(GameObject credits)
 	{
 		var script = Build.Obj("Script", credits).AddComponent<CreditsScript>();
-		Label(credits, "Credits");
-		LabeledButton("BackButton", credits, script, "BackClick", "Back", -12, 7);
-		LabeledButton("FacebookButton", credits, script, "FacebookClick", "Like", -3, -7);
-		LabeledButton("TwitterButton", credits, script, "TwitterClick", "Follow", 3, -7);
+		Build.Label(credits, "Credits");
+		Build.LabeledButton("BackButton", credits, script, "BackClick", "Back", -12, 7);
+		Build.LabeledButton("FacebookButton", credits, script, "FacebookClick", "Like", -3, -7);
+		Build.LabeledButton("TwitterButton", credits, script, "TwitterClick", "Follow", 3, -7);
 	}
 
 	static void BuildWorldSelect(GameObject panel)
@@ -113,10 +98,10 @@ static class MenuScenes
 		}
 		scroll.AddComponent<UIScrollList>();
 		scroll.AddComponent<WorldSelectSlider>();
-		LabeledButton("LeftButton", panel, script, "LeftClick", "<", -14, 0);
-		LabeledButton("RightButton", panel, script, "RightClick", ">", 14, 0);
-		LabeledButton("BackButton", panel, script, "BackClick", "Back", -12, 7);
-		LabeledButton("RateButton", panel, script, "RateClick", "Rate", 12, 7);
+		Build.LabeledButton("LeftButton", panel, script, "LeftClick", "<", -14, 0);
+		Build.LabeledButton("RightButton", panel, script, "RightClick", ">", 14, 0);
+		Build.LabeledButton("BackButton", panel, script, "BackClick", "Back", -12, 7);
+		Build.LabeledButton("RateButton", panel, script, "RateClick", "Rate", 12, 7);
 	}
 
 	static void BuildStageSelect(GameObject panel)
@@ -133,20 +118,20 @@ static class MenuScenes
 			for (int g = 1; g <= 3; g++)
 				Build.Sprite("StageGoldenNut0" + g, button, "on", "off");
 			Build.Sprite("Locker", button);
-			Label(button, i.ToString(), "LevelLabel");
+			Build.Label(button, i.ToString(), "LevelLabel");
 		}
 		scroll.AddComponent<UIScrollList>();
 		scroll.AddComponent<Slider>();
-		LabeledButton("LeftButton", panel, script, "LeftClick", "<", -14, 0);
-		LabeledButton("RightButton", panel, script, "RightClick", ">", 14, 0);
-		LabeledButton("BackButton", panel, script, "BackClick", "Back", -12, 7);
+		Build.LabeledButton("LeftButton", panel, script, "LeftClick", "<", -14, 0);
+		Build.LabeledButton("RightButton", panel, script, "RightClick", ">", 14, 0);
+		Build.LabeledButton("BackButton", panel, script, "BackClick", "Back", -12, 7);
 	}
 
 	static void BuildStore(GameObject store)
 	{
 		var script = Build.Obj("Script", store).AddComponent<StoreScript>();
 		Build.Obj("SpriteManager", store).AddComponent<SpriteManager>();
-		LabeledButton("BackButton", store, script, "BackClick", "Back", -12, 7);
+		Build.LabeledButton("BackButton", store, script, "BackClick", "Back", -12, 7);
 		var top = Build.Button("TopFreeNutsButton", store, script, "FreeNutsClick", 12, 7).gameObject;
 		Build.Text("NutsLabel", top);
 		var bar = Build.Obj("BottomBar", store, 0, -7);
@@ -154,17 +139,17 @@ static class MenuScenes
 		for (int i = 0; i < tabs.Length; i++)
 		{
 			var tab = Build.Button<UIRadioBtn>(tabs[i] + "Button", bar, script, tabs[i] + "Click", i * 6 - 12, 0).gameObject;
-			Label(tab, tabs[i]);
+			Build.Label(tab, tabs[i]);
 			Build.Text("QuantityLabel", tab);
 		}
 		var lists = Build.Obj("ScrollLists", store);
 		var nuts = Bundles(lists, script, "Nuts", "StoreNuts(Clone)", 4, "BuyNut{0}Click");
-		LabeledButton("FreeNutsBanner", nuts, script, "FreeNutsBannerClick", "Free nuts", 0, -4);
+		Build.LabeledButton("FreeNutsBanner", nuts, script, "FreeNutsBannerClick", "Free nuts", 0, -4);
 		var magnet = ScrollList(lists, "Magnet", "StoreMagnet(Clone)");
-		Label(magnet, "Magnet");
+		Build.Label(magnet, "Magnet");
 		Build.Obj("MagnetProgressBar", magnet).AddComponent<UIProgressBar>();
 		Build.Text("PriceLabel", magnet);
-		LabeledButton("UpgradeButton", magnet, script, "UpgradeMagnetClick", "Upgrade");
+		Build.LabeledButton("UpgradeButton", magnet, script, "UpgradeMagnetClick", "Upgrade");
 		Bundles(lists, script, "Shield", "StoreShield(Clone)", 3, "BuyShield{0}Click");
 		Bundles(lists, script, "Checkpoint", "StoreCheckpoint(Clone)", 3, "BuyCheckpoint{0}Click");
 		Bundles(lists, script, "Skip", "StoreSkip(Clone)", 3, "BuySkip{0}Click");
@@ -188,21 +173,9 @@ static class MenuScenes
 			var bundle = Build.Obj("Bundle0" + i + "Panel", root, i * 7 - 17, 0);
 			Build.Text("QuantityLabel", bundle);
 			Build.Text("PriceLabel", bundle);
-			LabeledButton("BuyButton", bundle, script, string.Format(method, i), "Buy");
+			Build.LabeledButton("BuyButton", bundle, script, string.Format(method, i), "Buy");
 		}
 		return root;
-	}
-
-	// Popup root: Script, labels, three buttons and the camera that slides in; returns that camera.
-	static Camera BuildPopup(GameObject popup)
-	{
-		var script = Build.Obj("Script", popup).AddComponent<PopupScript>();
-		Build.Text("TitleLabel", popup);
-		Build.Text("ContentLabel", popup);
-		Build.Sprite("BlackBackground", popup);
-		foreach (var side in new[] { "Left", "Center", "Right" })
-			Build.Text(side + "Label", Build.Button(side + "Button", popup, script, side + "Click").gameObject);
-		return Build.Obj("PopupCamera", popup, 0, -20, -10).AddComponent<Camera>();
 	}
 
 	// Menu (MenuScript) and its prefabs, kept under an inactive root "Prefabs" outside the panels.

@@ -40,6 +40,38 @@ public abstract class GameTest : IDisposable
 			typeof(GameManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
+	// Plays a level as the stage select starts it (world 1..4, level 1..30), then its first frame.
+	protected static void Play(int world, int level)
+	{
+		GameplayScenes.SelectLevel(world, world < 3 ? 1 : 2, level - 1);
+		Engine.LoadScene("gameplay");
+		Engine.Frame();
+	}
+
+	protected static Player Player
+	{
+		get { return GameObject.Find("Player").GetComponent<Player>(); }
+	}
+
+	protected static Vector3 Pos
+	{
+		get { return Player.transform.position; }
+	}
+
+	// Runs frames until done holds, at most max; whether it held.
+	protected static bool Within(Func<bool> done, int max = 2000)
+	{
+		for (int i = 0; i < max && !done(); i++)
+			Engine.Frame();
+		return done();
+	}
+
+	// The same, failing the test when it never holds.
+	protected static void Until(Func<bool> done, int max = 2000)
+	{
+		Assert.True(Within(done, max));
+	}
+
 	// Runs typed commands as the example does.
 	protected void Run(params string[] commands)
 	{

@@ -15,24 +15,6 @@ public class GameplayTests : GameTest
 	const string World = "PanelManager/WorldSelect/ScrollList/Mover/WorldsList(Clone)/";
 	int _mark;
 
-	// What the stage select does (world 1..4), then the first frame.
-	static void Play(int world, int level)
-	{
-		GameplayScenes.SelectLevel(world, world < 3 ? 1 : 2, level - 1);
-		Engine.LoadScene("gameplay");
-		Engine.Frame();
-	}
-
-	static Player Player
-	{
-		get { return GameObject.Find("Player").GetComponent<Player>(); }
-	}
-
-	static Vector3 Pos
-	{
-		get { return Player.transform.position; }
-	}
-
 	static Vector3 Velocity
 	{
 		get { return Player.rigidbody.velocity; }
@@ -65,12 +47,6 @@ public class GameplayTests : GameTest
 	}
 
 	// Runs frames until the condition holds; fails when it does not within max frames.
-	static void Until(Func<bool> condition, int max = 1500)
-	{
-		for (int i = 0; i < max && !condition(); i++)
-			Engine.Frame();
-		Assert.True(condition());
-	}
 
 	// Runs until the player touches the named platform (its power is armed then).
 	static void OnPlatform(string name)

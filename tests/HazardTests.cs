@@ -11,24 +11,6 @@ public class HazardTests : GameTest
 {
 	const string ShieldButton = "click MenusCamera/HUD/ShieldButton";
 
-	// What the stage select does (package 1 is world 1, package 2 world 3), then the first frame.
-	static void Play(int package, int level)
-	{
-		GameplayScenes.SelectLevel(package == 1 ? 1 : 3, package, level - 1);
-		Engine.LoadScene("gameplay");
-		Engine.Frame();
-	}
-
-	static Player Player
-	{
-		get { return GameObject.Find("Player").GetComponent<Player>(); }
-	}
-
-	static Vector3 Pos
-	{
-		get { return Player.transform.position; }
-	}
-
 	static Player.ActionState State
 	{
 		get { return Player.MyActionState; }
@@ -61,16 +43,10 @@ public class HazardTests : GameTest
 	}
 
 	// Runs frames until done() holds (false if it never did within n frames).
-	static bool Until(Func<bool> done, int n = 1500)
-	{
-		for (int i = 0; i < n && !done(); i++)
-			Engine.Frame();
-		return done();
-	}
 
 	static void RunTo(float x)
 	{
-		Assert.True(Until(() => Pos.x >= x));
+		Assert.True(Within(() => Pos.x >= x));
 	}
 
 	static float Volume(string fx)
@@ -84,7 +60,7 @@ public class HazardTests : GameTest
 		Play(1, 16);
 		var piston = Find<Piston>("Piston");
 		float low = 99, high = -99;
-		Assert.True(Until(() =>
+		Assert.True(Within(() =>
 		{
 			low = Math.Min(low, piston.transform.position.y);
 			high = Math.Max(high, piston.transform.position.y);
@@ -94,12 +70,12 @@ public class HazardTests : GameTest
 		Assert.Equal(1.5f, low, 2);
 		Assert.Equal(7.5f, high, 2);
 		Assert.True(Saw("sound: Piston"));
-		Assert.True(Until(() => Pos.x < 1)); // smashed, he starts again
+		Assert.True(Within(() => Pos.x < 1)); // smashed, he starts again
 		// he waits on the Wait platform until it has struck, then jumps onto its top as it rises
 		RunTo(14.5f);
 		Run("touch", "frames 60", "release");
 		bool onTop = false;
-		Assert.True(Until(() =>
+		Assert.True(Within(() =>
 		{
 			onTop |= (bool)Field(Player, "_onPistonSafe") && Pos.y > 4;
 			Assert.Equal(DirectionType.Right, Player.DirectionType);
@@ -120,7 +96,7 @@ public class HazardTests : GameTest
 		float far = 0, y = saw.transform.position.y;
 		bool down = false, again = false;
 		int frame = 0;
-		Assert.True(Until(() =>
+		Assert.True(Within(() =>
 		{
 			if (++frame == 60)
 				far = Volume("FX_SawArea");
@@ -133,10 +109,10 @@ public class HazardTests : GameTest
 		Assert.True(Volume("FX_SawArea") > far + 0.3f); // it cut him: he was next to it
 		Assert.Equal(Player.ActionState.DieByCircularSaw, State);
 		// one who waits on the Wait platform for it to pass gets by
-		Assert.True(Until(() => Pos.x < 1));
+		Assert.True(Within(() => Pos.x < 1));
 		RunTo(14.5f);
 		Run("touch", "frames 40", "release");
-		Assert.True(Until(() => GameManager.IsLevelClear));
+		Assert.True(Within(() => GameManager.IsLevelClear));
 	}
 
 	[Fact]
@@ -145,22 +121,22 @@ public class HazardTests : GameTest
 		Play(1, 17);
 		var x1 = Find<X1>("X1");
 		var start = x1.transform.position;
-		Assert.True(Until(() => State != Player.ActionState.NotDie));
+		Assert.True(Within(() => State != Player.ActionState.NotDie));
 		Assert.Equal(Player.ActionState.DieByX1Shock, State);
 		Assert.True(x1.transform.position.x < start.x - 8);
 		// one who taps on the Jump platform clears it; it walks on to the wall behind the start and turns
-		Assert.True(Until(() => Pos.x < 1));
+		Assert.True(Within(() => Pos.x < 1));
 		RunTo(8.5f);
 		Run("touch", "release");
-		Assert.True(Until(() => x1.rigidbody.velocity.x > 0));
+		Assert.True(Within(() => x1.rigidbody.velocity.x > 0));
 		Assert.True(x1.transform.position.x < 0);
 		Assert.Equal(Player.ActionState.NotDie, State);
-		Assert.True(Until(() => GameManager.IsLevelClear));
+		Assert.True(Within(() => GameManager.IsLevelClear));
 		// it talks (FX_X1 and the bubble) now and then while the player is near: let him run into it
 		for (int tries = 0; tries < 20 && !Saw("sound: FX_X1"); tries++)
 		{
 			Play(1, 17);
-			Until(() => State != Player.ActionState.NotDie);
+			Within(() => State != Player.ActionState.NotDie);
 		}
 		Assert.True(Saw("sound: FX_X1"));
 	}
@@ -174,12 +150,12 @@ public class HazardTests : GameTest
 			var area = Engine.Objects.First(o => o.activeInHierarchy && o.name.StartsWith("ShockArea"));
 			Engine.Frames(100);
 			Assert.True(area.GetComponent<AudioSource>().isPlaying);
-			Assert.True(Until(() => GameManager.IsLevelClear));
+			Assert.True(Within(() => GameManager.IsLevelClear));
 			Engine.Frame();
 			Assert.False(area.GetComponent<AudioSource>().isPlaying);
 			Assert.False(area.activeInHierarchy);
 		}
-		Play(2, 25);
+		Play(3, 25);
 		Engine.Frames(60);
 		float far = Volume("FX_ShockArea");
 		Engine.Frames(120);
@@ -192,13 +168,13 @@ public class HazardTests : GameTest
 	{
 		Play(1, 23);
 		var tnt = Find<TNTPlatform>("TNTPlatform");
-		Assert.True(Until(() => Saw("sound: FX_TNT_Timer")));
+		Assert.True(Within(() => Saw("sound: FX_TNT_Timer")));
 		Assert.Equal("active", Anim(tnt));
 		Engine.Frames(110);
 		Assert.False(Saw("sound: FX_TNT_Explosion"));
-		Assert.True(Until(() => Saw("sound: FX_TNT_Explosion"), 20));
+		Assert.True(Within(() => Saw("sound: FX_TNT_Explosion"), 20));
 		Assert.Equal(Player.ActionState.NotDie, State); // he was long gone
-		Assert.True(Until(() => !tnt.gameObject.activeInHierarchy));
+		Assert.True(Within(() => !tnt.gameObject.activeInHierarchy));
 		// a tap while on it blows it up at once, with him on it
 		GameManager.LevelManager.ResetLevel();
 		Printed.Clear();
@@ -218,11 +194,11 @@ public class HazardTests : GameTest
 		Assert.True(GameManager.IsShieldOn);
 		Assert.Equal(0, GameManager.ItemsManager[ItemType.Shield].Quantity);
 		var piston = Find<Piston>("Piston");
-		Assert.True(Until(() => Saw("sound: FX_ShieldDamage")));
+		Assert.True(Within(() => Saw("sound: FX_ShieldDamage")));
 		Assert.Equal("KilledByShield", Field(piston, "State").ToString());
-		Assert.True(Until(() => !piston.IsActive, 300)); // flew off
-		Assert.True(Until(() => GameManager.IsLevelClear));
-		Assert.True(Until(() => !GameManager.IsShieldOn));
+		Assert.True(Within(() => !piston.IsActive, 300)); // flew off
+		Assert.True(Within(() => GameManager.IsLevelClear));
+		Assert.True(Within(() => !GameManager.IsShieldOn));
 		Assert.True(Saw("sound: FX_ShieldOff"));
 		// none left: the button only sounds the failure
 		GameManager.LevelManager.ResetLevel();
@@ -241,7 +217,7 @@ public class HazardTests : GameTest
 		var lives = new List<int> { boss._lives };
 		bool hornGoesToTarget = false, sawThrown = false, invulnerable = false, victory = false, landed = false;
 		float hornDistance = 99;
-		Assert.True(Until(() =>
+		Assert.True(Within(() =>
 		{
 			if (boss.IsActive)
 			{
@@ -279,13 +255,13 @@ public class HazardTests : GameTest
 	[Fact]
 	public void BossX3ChasesFiresBeamAndMissilesAndDiesOfTntExplodingUnderIt()
 	{
-		Play(2, 30);
+		Play(3, 30);
 		var boss = Find<BossX3>("BossX3");
 		bool chased = false, damaged = false, victory = false;
 		int charging = 0;
 		var deaths = new HashSet<Player.ActionState>();
 		// the player jumps from a Jump platform as a beam is about to fire or a missile comes near
-		Assert.True(Until(() =>
+		Assert.True(Within(() =>
 		{
 			if (State == Player.ActionState.NotDie)
 			{
@@ -321,25 +297,25 @@ public class HazardTests : GameTest
 			RunTo(12);
 			Run(ShieldButton);
 			MonoBehaviour hazard = level == 17 ? (MonoBehaviour)Find<X1>("X1") : Find<CircularSaw>("CircularSaw");
-			Assert.True(Until(() => (bool)Field(hazard, "_killedByShield"), 300));
-			Assert.True(Until(() => !hazard.gameObject.activeInHierarchy, 600)); // knocked out of the level
-			Assert.True(Until(() => GameManager.IsLevelClear));
+			Assert.True(Within(() => (bool)Field(hazard, "_killedByShield"), 300));
+			Assert.True(Within(() => !hazard.gameObject.activeInHierarchy, 600)); // knocked out of the level
+			Assert.True(Within(() => GameManager.IsLevelClear));
 		}
-		Play(2, 20);
+		Play(3, 20);
 		RunTo(26);
 		Run(ShieldButton);
-		Assert.True(Until(() => Engine.Objects.Any(o => o.activeInHierarchy && o.GetComponent<BossX2Horn>() != null && (bool)Field(o.GetComponent<BossX2Horn>(), "_killedByShield")), 300));
+		Assert.True(Within(() => Engine.Objects.Any(o => o.activeInHierarchy && o.GetComponent<BossX2Horn>() != null && (bool)Field(o.GetComponent<BossX2Horn>(), "_killedByShield")), 300));
 		Play(1, 30);
-		Assert.True(Until(() => Live<BossX2Saw>() != null && Field(Live<BossX2Saw>(), "_myState").ToString() == "Attack"));
+		Assert.True(Within(() => Live<BossX2Saw>() != null && Field(Live<BossX2Saw>(), "_myState").ToString() == "Attack"));
 		Run(ShieldButton);
 		Player.transform.position = Live<BossX2Saw>().transform.position;
 		Engine.Frames(2);
 		Assert.Equal("Follow", Field(Live<BossX2Saw>(), "_myState").ToString()); // back to the boss
-		Play(2, 30);
-		Assert.True(Until(() => Saw("sound: FX_X3_MissileFire")));
+		Play(3, 30);
+		Assert.True(Within(() => Saw("sound: FX_X3_MissileFire")));
 		Run(ShieldButton);
 		Printed.Clear();
-		Assert.True(Until(() => Saw("sound: FX_X3_MissileExplosion")));
+		Assert.True(Within(() => Saw("sound: FX_X3_MissileExplosion")));
 		Assert.True(Saw("sound: FX_ShieldDamage"));
 		Assert.Equal(Player.ActionState.NotDie, State);
 	}
@@ -354,7 +330,7 @@ public class HazardTests : GameTest
 		RunTo(14.5f);
 		Run("touch", "frames 100", "release");
 		bool inside = false, smashed = false;
-		Until(() =>
+		Within(() =>
 		{
 			var p = piston.transform.position;
 			inside |= Math.Abs(Pos.x - p.x) < 1.4f && Pos.y - 0.5f < p.y + 0.5f && Pos.y + 0.5f > p.y - 1 && Field(piston, "State").ToString() == "Charging";
@@ -367,13 +343,13 @@ public class HazardTests : GameTest
 		// boss X2 touched again while it is invulnerable: no life lost
 		Play(1, 30);
 		var boss = Find<BossX2>("BossX2");
-		Assert.True(Until(() => boss._lives == 2));
+		Assert.True(Within(() => boss._lives == 2));
 		boss.SendMessage("OnTriggerEnter", Player.collider);
 		Assert.Equal(2, boss._lives);
 		// boss X3 on a TNT the player set off: the countdown goes on, the blast damages it
-		Play(2, 30);
+		Play(3, 30);
 		Printed.Clear();
-		Assert.True(Until(() => Saw("sound: FX_TNT_Explosion")));
+		Assert.True(Within(() => Saw("sound: FX_TNT_Explosion")));
 		Assert.Single(Printed, p => p == "sound: FX_TNT_Timer");
 		Assert.Equal(1, Find<BossX3>("BossX3")._lives);
 	}
@@ -387,10 +363,10 @@ public class HazardTests : GameTest
 		bool onPlayer = false, onFloor = false, beam = false;
 		for (int tries = 0; tries < 12 && !(onPlayer && onFloor && beam); tries++)
 		{
-			Play(2, 30);
+			Play(3, 30);
 			BossX3Missile missile = null;
 			Vector3 launch = Vector3.zero;
-			Until(() =>
+			Within(() =>
 			{
 				var live = Live<BossX3Missile>();
 				if (live != null && live != missile && !(bool)Field(live, "_isExplosion"))

@@ -16,19 +16,6 @@ public class HudTests : GameTest
 	const string Pause = "MenusCamera/Pause/";
 	const string Clear = "MenusCamera/LevelClear/";
 
-	// What the stage select does (world 1..4, level 1..30), then the first frame.
-	static void Play(int world, int level)
-	{
-		GameplayScenes.SelectLevel(world, world < 3 ? 1 : 2, level - 1);
-		Engine.LoadScene("gameplay");
-		Engine.Frame();
-	}
-
-	static Player Player
-	{
-		get { return GameObject.Find("Player").GetComponent<Player>(); }
-	}
-
 	static int Quantity(ItemType item)
 	{
 		return GameManager.ItemsManager[item].Quantity;
@@ -48,13 +35,6 @@ public class HudTests : GameTest
 	static bool Shown(string path)
 	{
 		return Engine.FindPath(path).activeInHierarchy;
-	}
-
-	static void Until(Func<bool> condition, int max = 2000)
-	{
-		for (int i = 0; i < max && !condition(); i++)
-			Engine.Frame();
-		Assert.True(condition());
 	}
 
 	// Plays on until the tally has run up to the level's time.

@@ -20,11 +20,6 @@ public class RulesTests : GameTest
 		return Engine.Objects.Select(o => o.GetComponent<T>()).Where(c => c != null && c.IsActive).ToList();
 	}
 
-	static Player Player
-	{
-		get { return GameObject.Find("Player").GetComponent<Player>(); }
-	}
-
 	[Fact]
 	public void NextLevelReusesFreedObjectsAndDestroysTheUnusedOnes()
 	{
