@@ -79,4 +79,13 @@ static class Build
 			Text(side + "Label", Button(side + "Button", popup, script, side + "Click").gameObject);
 		return Obj("PopupCamera", popup, 0, -20, -10).AddComponent<Camera>();
 	}
+
+	// The UI manager's entry for a camera that takes UI rays.
+	public static EZCameraSettings CameraSettings(Camera camera)
+	{
+		var settings = new EZCameraSettings();
+		settings.camera = camera;
+		settings.rayDepth = 100;
+		return settings;
+	}
 }

@@ -49,7 +49,7 @@ public static class GameplayScenes
 
 		var popupCamera = Build.Popup(Build.Obj("Popup"));
 		var ui = Build.Obj("UIManager").AddComponent<UIManager>();
-		ui.uiCameras = new EZCameraSettings[] { CameraSettings(popupCamera), CameraSettings(uiCamera) };
+		ui.uiCameras = new EZCameraSettings[] { Build.CameraSettings(popupCamera), Build.CameraSettings(uiCamera) };
 
 		BuildSounds();
 		BuildMusic();
@@ -71,14 +71,6 @@ public static class GameplayScenes
 		foreach (var anim in anims)
 			sprite.AddAnim(anim.TrimEnd('*'), anim.EndsWith("*"));
 		return sprite;
-	}
-
-	static EZCameraSettings CameraSettings(Camera camera)
-	{
-		var settings = new EZCameraSettings();
-		settings.camera = camera;
-		settings.rayDepth = 100;
-		return settings;
 	}
 
 	// The HUD under the UI camera; HUD.Init moves its buttons to the left edge of the screen.

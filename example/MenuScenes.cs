@@ -31,7 +31,7 @@ static class MenuScenes
 
 		var popupCamera = Build.Popup(Build.Obj("Popup"));
 		var ui = Build.Obj("UIManager").AddComponent<UIManager>();
-		ui.uiCameras = new EZCameraSettings[] { CameraSettings(popupCamera), CameraSettings(mainCamera) };
+		ui.uiCameras = new EZCameraSettings[] { Build.CameraSettings(popupCamera), Build.CameraSettings(mainCamera) };
 
 		foreach (var fx in new[] { "FX_ButtonForward", "FX_ButtonBackward", "FX_Purchase", "FX_PurchaseFail", "FX_Achievement" })
 			Build.Sound(fx, null, 0.5f);
@@ -46,14 +46,6 @@ static class MenuScenes
 		var camera = go.AddComponent<Camera>();
 		camera.orthographicSize = 10;
 		return camera;
-	}
-
-	static EZCameraSettings CameraSettings(Camera camera)
-	{
-		var settings = new EZCameraSettings();
-		settings.camera = camera;
-		settings.rayDepth = 100;
-		return settings;
 	}
 
 	static void BuildTitle(GameObject title)
