@@ -3,6 +3,10 @@ using UnityEngine;
 
 static class Build
 {
+	// The layers that the UI cameras show and take touches on (the level is on the default layer, its
+	// scenery on 8 and 9, and the game moves what it hides to 13).
+	public const int UiLayer = 10, PopupLayer = 11;
+
 	// A new active object under parent (or at the root) at the given local position.
 	public static GameObject Obj(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0)
 	{
@@ -77,14 +81,25 @@ static class Build
 		Sprite("BlackBackground", popup);
 		foreach (var side in new[] { "Left", "Center", "Right" })
 			Text(side + "Label", Button(side + "Button", popup, script, side + "Click").gameObject);
-		return Obj("PopupCamera", popup, 0, -20, -10).AddComponent<Camera>();
+		var camera = Obj("PopupCamera", popup, 0, -20, -10).AddComponent<Camera>();
+		Layer(popup, PopupLayer);
+		return camera;
 	}
 
-	// The UI manager's entry for a camera that takes UI rays.
-	public static EZCameraSettings CameraSettings(Camera camera)
+	// Puts go and everything under it on the layer.
+	public static void Layer(GameObject go, int layer)
+	{
+		go.layer = layer;
+		for (int i = 0; i < go.transform.childCount; i++)
+			Layer(go.transform.GetChild(i).gameObject, layer);
+	}
+
+	// The UI manager's entry for a camera that takes UI rays on the layer.
+	public static EZCameraSettings CameraSettings(Camera camera, int layer)
 	{
 		var settings = new EZCameraSettings();
 		settings.camera = camera;
+		settings.mask.value = 1 << layer;
 		settings.rayDepth = 100;
 		return settings;
 	}

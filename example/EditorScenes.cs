@@ -45,28 +45,24 @@ static class EditorScenes
 
 	static Prefabs.Set _prefabs;
 
+	static readonly HashSet<string> Names = new HashSet<string>();
+
 	public static void Register()
 	{
 		for (int package = 1; package <= 2; package++)
 			for (int number = 1; number <= 30; number++)
 			{
 				int p = package, n = number;
-				Engine.RegisterScene(string.Format("{0:00}_{1:00}", p, n), () => BuildLevel(p, n));
+				var name = string.Format("{0:00}_{1:00}", p, n);
+				Names.Add(name);
+				Engine.RegisterScene(name, () => BuildLevel(p, n));
 			}
 	}
 
-	// Editor scenes are opened on their own: what an earlier scene kept (DontDestroyOnLoad) is set aside
-	// while one is loaded, so that CreateLevelButton saves only the level, and comes back when it is left.
-	class SetAside : MonoBehaviour
+	// Whether the scene is an editor scene.
+	public static bool Has(string scene)
 	{
-		public List<GameObject> _kept = new List<GameObject>();
-
-		void OnDestroy()
-		{
-			foreach (var go in _kept)
-				if (go != null)
-					go.active = true;
-		}
+		return Names.Contains(scene);
 	}
 
 	static void BuildLevel(int package, int number)
@@ -74,13 +70,6 @@ static class EditorScenes
 		var camera = Build.Obj("Main Camera", null, 0, 0, -10);
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>().orthographicSize = 10;
-		var aside = camera.AddComponent<SetAside>();
-		foreach (var go in Engine.Objects)
-			if (go != camera && go.transform.parent == null && go.active)
-			{
-				go.active = false;
-				aside._kept.Add(go);
-			}
 
 		_prefabs = Prefabs.Create();
 		var specials = (package == 1 ? Package1 : Package2)[number - 1].Split(' ', System.StringSplitOptions.RemoveEmptyEntries);

@@ -46,10 +46,11 @@ public static class GameplayScenes
 		BuildHud(menusCamera);
 		BuildPause(menusCamera);
 		BuildLevelClear(menusCamera);
+		Build.Layer(menusCamera, Build.UiLayer);
 
 		var popupCamera = Build.Popup(Build.Obj("Popup"));
 		var ui = Build.Obj("UIManager").AddComponent<UIManager>();
-		ui.uiCameras = new EZCameraSettings[] { Build.CameraSettings(popupCamera), Build.CameraSettings(uiCamera) };
+		ui.uiCameras = new EZCameraSettings[] { Build.CameraSettings(popupCamera, Build.PopupLayer), Build.CameraSettings(uiCamera, Build.UiLayer) };
 
 		BuildSounds();
 		BuildMusic();

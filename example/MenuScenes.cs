@@ -28,10 +28,11 @@ static class MenuScenes
 		BuildStageSelect(Build.Obj("StageSelect", panels));
 		BuildStore(Build.Obj("Store", panels));
 		panels.AddComponent<UIPanelManager>().initialPanel = "Title";
+		Build.Layer(panels, Build.UiLayer);
 
 		var popupCamera = Build.Popup(Build.Obj("Popup"));
 		var ui = Build.Obj("UIManager").AddComponent<UIManager>();
-		ui.uiCameras = new EZCameraSettings[] { Build.CameraSettings(popupCamera), Build.CameraSettings(mainCamera) };
+		ui.uiCameras = new EZCameraSettings[] { Build.CameraSettings(popupCamera, Build.PopupLayer), Build.CameraSettings(mainCamera, Build.UiLayer) };
 
 		foreach (var fx in new[] { "FX_ButtonForward", "FX_ButtonBackward", "FX_Purchase", "FX_PurchaseFail", "FX_Achievement" })
 			Build.Sound(fx, null, 0.5f);

@@ -2,6 +2,7 @@
 // standard input, one a line, and prints what a player sees and hears (see README for the commands).
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static class Example
@@ -89,7 +90,9 @@ public static class Example
 				var hud = target.transform.parent == null ? null : target.transform.parent.GetComponent<HUD>();
 				var mouse = Engine.MousePosition;
 				var at = hud == null ? mouse : ScreenPoint(target.transform.position, hud.transform.parent.GetComponent<Camera>());
-				if (target.activeInHierarchy && button.Press())
+				if (target.activeInHierarchy && !Reachable(target))
+					Engine.Print("error: " + rest + " can't be reached");
+				else if (target.activeInHierarchy && button.Press())
 				{
 					Engine.MousePosition = at;
 					if (hud != null)
@@ -118,6 +121,12 @@ public static class Example
 				Engine.Frame();
 				break;
 			case "load":
+				// The editor plays an editor scene on its own: a new run, on fresh statics.
+				if (EditorScenes.Has(rest))
+				{
+					Engine.Reset();
+					NewRun();
+				}
 				Engine.LoadScene(rest);
 				break;
 			case "screen":
@@ -138,6 +147,28 @@ public static class Example
 		}
 	}
 
+	// A new run of the program: the game's statics that outlive a scene start afresh (the menu's one-time
+	// set-up, what GameManager keeps of a played level, its lazily made managers that read PlayerPrefs and
+	// the level files).
+	public static void NewRun()
+	{
+		const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
+		typeof(MenuScript).GetField("_doneInit", flags).SetValue(null, false);
+		typeof(MenuScript).GetField("_firstTimeUnpause", flags).SetValue(null, true);
+		typeof(GameManager).GetProperty("HaveInstance").SetValue(null, false);
+		GameManager.DestroyAll();
+		GameManager.IsPirated = GameManager.QuitWhenClose = GameManager.IsShieldOn = false;
+		foreach (var name in new[] { "_levelManager", "_itemsManager", "_skillsManager", "_score" })
+			typeof(GameManager).GetField(name, flags).SetValue(null, null);
+	}
+
+	// Whether a camera of the scene's UI manager takes touches on the object's layer, as EZ GUI casts them.
+	static bool Reachable(GameObject go)
+	{
+		var ui = Engine.Objects.Select(o => o.GetComponent<UIManager>()).FirstOrDefault(u => u != null);
+		return ui != null && ui.uiCameras.Any(c => (c.mask.value & 1 << go.layer) != 0);
+	}
+
 	static object Arg(string text)
 	{
 		bool b;
@@ -149,7 +180,8 @@ public static class Example
 		return text;
 	}
 
-	// The scene, the panels shown and every visible text as "path: text".
+	// The scene, the panels shown, every visible text as "path: text", the UI's sprites, bars and scroll
+	// lists, and the looping sounds heard.
 	static void Screen()
 	{
 		Engine.Print("screen: " + Application.loadedLevelName);
@@ -164,9 +196,36 @@ public static class Example
 			if (text != null && go.activeInHierarchy && !text.IsHidden() && text.Color.a > 0 && !string.IsNullOrEmpty(text.Text))
 				Engine.Print("  " + Path(go) + ": " + text.Text.Trim().Replace("\r", "").Replace("\n", " / "));
 		}
-		// The looping sounds playing (music, hums) and their volume.
+		// The sprites shown on the UI (not the buttons), one line for those under one object: each with
+		// the animation it plays or, for a progress bar, its value; then where the scroll lists are.
+		var sprites = Engine.Objects.Select(o => o.GetComponent<AutoSpriteBase>())
+			.Where(p => p != null && (!(p is AutoSpriteControlBase) || p is UIProgressBar) && OnUi(p.gameObject) && !p.IsHidden() && p.Color.a > 0);
+		foreach (var group in sprites.GroupBy(p => p.transform.parent))
+			Engine.Print("  " + Path(group.Key.gameObject) + ": " + string.Join(", ", group.Select(Shown)));
+		foreach (var list in Engine.Objects.Select(o => o.GetComponent<UIScrollList>()).Where(l => l != null && OnUi(l.gameObject)))
+			Engine.Print("  " + Path(list.gameObject) + ": scrolled " + Number(list.ScrollPosition));
+		// The looping sounds playing (music, hums) and the volume heard.
 		foreach (var source in Engine.Objects.Select(o => o.GetComponent<AudioSource>()).Where(a => a != null && a.loop && a.isPlaying))
-			Engine.Print("  playing: " + source.gameObject.name + " (volume " + source.volume.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + ")");
+			Engine.Print("  playing: " + source.gameObject.name + " (volume " + Number(source.volume * AudioListener.volume) + ")");
+	}
+
+	// A sprite's name and the animation it plays, or a progress bar's value.
+	static string Shown(AutoSpriteBase sprite)
+	{
+		var bar = sprite as UIProgressBar;
+		if (bar != null)
+			return sprite.name + " " + Number(bar.Value);
+		return sprite.GetCurAnim() == null ? sprite.name : sprite.name + " " + sprite.GetCurAnim().name;
+	}
+
+	static bool OnUi(GameObject go)
+	{
+		return go.activeInHierarchy && (go.layer == Build.UiLayer || go.layer == Build.PopupLayer);
+	}
+
+	static string Number(float value)
+	{
+		return value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	// Where an orthographic camera shows a world point, in screen pixels.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -24,20 +23,8 @@ public abstract class GameTest : IDisposable
 		}
 		PlayerPrefs.FilePath = _prefs;
 		Engine.Reset();
-		NewRun();
+		Example.NewRun();
 		Engine.Output = Printed.Add;
-	}
-
-	// A new run of the program: statics that outlive Engine.Reset start afresh (the menu's one-time set-up,
-	// GameManager's lazily made managers that read PlayerPrefs and the level files).
-	protected static void NewRun()
-	{
-		typeof(MenuScript).GetField("_doneInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		typeof(MenuScript).GetField("_firstTimeUnpause", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-		GameManager.IsPirated = GameManager.QuitWhenClose = GameManager.IsShieldOn = false;
-		GameManager.IsPaused = GameManager.IsTutorialTip = false;
-		foreach (var name in new[] { "_levelManager", "_itemsManager", "_skillsManager", "_score" })
-			typeof(GameManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	// Plays a level as the stage select starts it (world 1..4, level 1..30), then its first frame.
@@ -77,6 +64,14 @@ public abstract class GameTest : IDisposable
 	{
 		foreach (var command in commands)
 			Example.Command(command);
+	}
+
+	// What `screen` shows after "path: " on the line of the object at path (null when none).
+	protected string Screen(string path)
+	{
+		var from = Printed.Count;
+		Run("screen");
+		return Printed.Skip(from).Where(p => p.StartsWith("  " + path + ": ")).Select(p => p.Substring(path.Length + 4)).FirstOrDefault();
 	}
 
 	protected bool Saw(string line)

@@ -84,7 +84,7 @@ public class HudTests : GameTest
 
 		// the OS pausing the app; another level, with skips
 		PlayerPrefs.SetInt("Item_Skip", 2);
-		NewRun();
+		Example.NewRun();
 		Play(3, 2);
 		Run("send HUD OnApplicationPause true");
 		Assert.Equal(0f, Time.timeScale);
@@ -215,7 +215,7 @@ public class HudTests : GameTest
 		Assert.Equal(score.CurrentTotalscore, totals.Last());
 		Assert.Equal("(" + score.CurrentTotalscore + ")", Text(Clear + "LeftPanel/BestTotalLabel"));
 		Assert.Equal(clock, Text(Clear + "RightPanel/BestClockLabel"));
-		Assert.All(new[] { "A", "B", "C" }, n => Assert.Equal("on", Anim(Clear + "RightPanel/GoldenNut" + n)));
+		Assert.Equal("GoldenNutA on, GoldenNutB on, GoldenNutC on, Trophy diamond, ClockEffect effect", Screen(Clear + "RightPanel"));
 		Assert.True(Saw("sound: FX_Record_Points") && Saw("sound: FX_Record_Time"));
 
 		Run("click " + Clear + "TwitterButton", "click " + Clear + "TwitterButton", "click " + Clear + "FacebookButton", "click " + Clear + "FacebookButton");
@@ -226,7 +226,7 @@ public class HudTests : GameTest
 		Assert.Empty(Engine.Exceptions);
 
 		// kept for the next run: bests, golden nuts, and the three nuts collected added to the player's 500
-		NewRun();
+		Example.NewRun();
 		var best = GameManager.LevelManager.LevelStatistics[1][1];
 		Assert.Equal(new[] { score.CurrentTotalscore, score.CurrentClock, 3, 3, 503 },
 			new[] { best.BestTotalScore, best.BestClock, best.GoldenNutsCollected, Quantity(ItemType.GoldenNut), Quantity(ItemType.Nut) });
@@ -276,7 +276,7 @@ public class HudTests : GameTest
 		// worse bests are beaten
 		PlayerPrefs.SetInt("BestTotalScore_1_1_3", 10);
 		PlayerPrefs.SetInt("BestClock_1_1_3", 99999);
-		NewRun();
+		Example.NewRun();
 		Play(1, 3);
 		UntilTallied();
 		Assert.True(Saw("sound: FX_Record_Points") && Saw("sound: FX_Record_Time"));
@@ -289,30 +289,31 @@ public class HudTests : GameTest
 	public void AnAdShowsEveryFourthClearTakingTurnsBetweenTheAdStandIns()
 	{
 		typeof(LevelClearScript).GetProperty("PlayedTimes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+		Run("load menu", "frames 3"); // the menu caches an interstitial
 		Play(1, 1);
 		for (int clears = 1; clears <= 9; clears++)
 		{
 			Until(() => Shown(Clear + "Script"));
-			// 4th: ChartBoost, nothing cached; 8th: Tapjoy's featured app
+			// 4th: ChartBoost's cached interstitial; 8th: Tapjoy's featured app
+			Assert.Equal(clears < 4 ? 0 : 1, Count("chartboost: interstitial shown"));
 			Assert.Equal(clears < 8 ? 0 : 1, Count("tapjoy: featured app ad, none loaded"));
 			Run("click " + Clear + "ReplayButton");
 		}
-		Assert.False(Saw("chartboost:"));
+		Assert.False(Saw("chartboost: nothing cached"));
 		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
 	public void CreateLevelWritesTheSceneLevelFileRefusesAnObjectWithoutOriginatorAndRestartKillsThePlayer()
 	{
+		Play(1, 1); // a level played before, in the same run: the editor scene still starts afresh
+		Run("frames 60");
 		var field = typeof(Application).GetField("_dataPath", BindingFlags.NonPublic | BindingFlags.Static);
-		var haveInstance = typeof(GameManager).GetProperty("HaveInstance");
-		var hadInstance = GameManager.HaveInstance;
 		var dataPath = Application.dataPath;
 		var temp = Path.Combine(Path.GetTempPath(), "data-" + Guid.NewGuid().ToString("N"));
 		var levels = Path.Combine(temp, "Resources", "SerializadedLevels");
 		Directory.CreateDirectory(levels);
 		field.SetValue(null, temp);
-		haveInstance.SetValue(null, false); // opened on its own, as in the editor: no gameplay has run
 		try
 		{
 			foreach (var scene in new[] { "01_05", "02_30" })
@@ -327,6 +328,7 @@ public class HudTests : GameTest
 					saved = ((IList<IMemento>)new BinaryFormatter().Deserialize(stream)).Select(m => ((BasicMemento)m).Name).ToList();
 				Assert.Equal("Player", saved[0]);
 				Assert.Equal(placed.OrderBy(n => n), saved.OrderBy(n => n));
+				Assert.Equal(File.ReadAllBytes(Path.Combine(dataPath, "Resources", "SerializadedLevels", scene + ".bytes")), File.ReadAllBytes(file));
 			}
 
 			Run("load 01_05");
@@ -350,7 +352,6 @@ public class HudTests : GameTest
 		finally
 		{
 			field.SetValue(null, dataPath);
-			haveInstance.SetValue(null, hadInstance);
 			Directory.Delete(temp, true);
 		}
 	}

@@ -106,6 +106,8 @@ public class MenuTests : GameTest
 		Menu();
 		Run("click PanelManager/Title/SoundButton");
 		Assert.Equal(0f, AudioListener.volume);
+		Run("screen");
+		Assert.Contains("  playing: MusicMenu (volume 0.00)", Printed); // what is heard
 		AudioListener.volume = 1;
 		Run("load menu", "frames 3");
 		Assert.Equal(0f, AudioListener.volume);
@@ -167,6 +169,8 @@ public class MenuTests : GameTest
 		Click("PanelManager/Title/CreditsButton", "PanelManager/Credits/FacebookButton");
 		Assert.True(Saw("facebook: like"));
 		Assert.Equal(500, Count(ItemType.Nut));
+		Click("PanelManager/Credits/FacebookButton"); // under the pop-up
+		Assert.Contains("error: PanelManager/Credits/FacebookButton can't be reached", Printed);
 		Click("Popup/CenterButton");
 		Assert.Equal(525, Count(ItemType.Nut));
 		Printed.Clear();
@@ -189,10 +193,9 @@ public class MenuTests : GameTest
 		Menu("BestClock_1_1_1", 20, "GoldenNutA_1_1_1", 1, "GoldenNutB_1_1_1", 1, "BestClock_1_1_2", 30);
 		Run("click PanelManager/Title/PlayButton");
 		Assert.Equal("2/90", Text(World + "World01/GoldenNutsLabel"));
-		Assert.Equal(0.06f, At<UIProgressBar>(World + "World01/Battery").Value);
-		Assert.Equal(0f, At<PackedSprite>(World + "World01/Locker").Color.a);
+		Assert.Equal("GoldenNuts, Battery 0.06", Screen(World + "World01"));
 		Assert.Equal("", Text(World + "World02/GoldenNutsLabel"));
-		Assert.Equal(1f, At<PackedSprite>(World + "World02/Locker").Color.a);
+		Assert.Equal("Locker", Screen(World + "World02"));
 	}
 
 	[Fact]
@@ -200,10 +203,9 @@ public class MenuTests : GameTest
 	{
 		Menu();
 		Run("click PanelManager/Title/PlayButton", "click PanelManager/WorldSelect/RightButton", "frames 60");
-		var list = At<UIScrollList>("PanelManager/WorldSelect/ScrollList");
-		Assert.Equal(1f, list.ScrollPosition);
+		Assert.Equal("scrolled 1.00", Screen("PanelManager/WorldSelect/ScrollList"));
 		Run("click PanelManager/WorldSelect/LeftButton", "frames 60");
-		Assert.Equal(0f, list.ScrollPosition);
+		Assert.Equal("scrolled 0.00", Screen("PanelManager/WorldSelect/ScrollList"));
 		Run("click PanelManager/WorldSelect/BackButton");
 		Assert.Equal("Title", Panel);
 		Run("click PanelManager/Title/PlayButton", "frames 20", "key Escape");
@@ -264,12 +266,9 @@ public class MenuTests : GameTest
 	{
 		Menu("BestClock_1_1_1", 20, "BestTotalScore_1_1_1", 210, "GoldenNutA_1_1_1", 1);
 		Run("click PanelManager/Title/PlayButton", "click " + World + "World01");
-		Assert.Equal("gold", At<PackedSprite>(Stage + "01/Trophy").GetCurAnim().name);
-		Assert.Equal("on", At<PackedSprite>(Stage + "01/StageGoldenNut01").GetCurAnim().name);
-		Assert.Equal("off", At<PackedSprite>(Stage + "01/StageGoldenNut02").GetCurAnim().name);
-		Assert.Equal(0f, At<PackedSprite>(Stage + "02/Locker").Color.a);
-		Assert.Equal(0f, At<PackedSprite>(Stage + "02/Trophy").Color.a);
-		Assert.Equal(1f, At<PackedSprite>(Stage + "03/Locker").Color.a);
+		Assert.Equal("Trophy gold, StageGoldenNut01 on, StageGoldenNut02 off, StageGoldenNut03 off", Screen(Stage + "01"));
+		Assert.Equal("StageGoldenNut01 off, StageGoldenNut02 off, StageGoldenNut03 off", Screen(Stage + "02")); // no trophy yet, no locker
+		Assert.Equal("Locker", Screen(Stage + "03"));
 		Assert.Null(Text(Stage + "03/LevelLabel"));
 	}
 
@@ -327,11 +326,12 @@ public class MenuTests : GameTest
 	public void StageArrowsScrollAndBackReturnsToWorldSelect()
 	{
 		Menu();
-		Run("click PanelManager/Title/PlayButton", "click " + World + "World01", "click PanelManager/StageSelect/RightButton", "frames 40");
-		var list = At<UIScrollList>("PanelManager/StageSelect/ScrollList");
-		Assert.Equal(0.5f, list.ScrollPosition);
-		Run("click PanelManager/StageSelect/LeftButton", "frames 40");
-		Assert.Equal(0f, list.ScrollPosition);
+		Run("click PanelManager/Title/PlayButton", "click " + World + "World01");
+		foreach (var (arrow, shown) in new[] { ("Right", "0.50"), ("Right", "1.00"), ("Left", "0.50") })
+		{
+			Run("click PanelManager/StageSelect/" + arrow + "Button", "frames 40");
+			Assert.Equal("scrolled " + shown, Screen("PanelManager/StageSelect/ScrollList"));
+		}
 		Run("click PanelManager/StageSelect/BackButton");
 		Assert.Equal("WorldSelect", Panel);
 		Run("click " + World + "World01", "key Escape");

@@ -70,7 +70,7 @@ public class RulesTests : GameTest
 		new ItemsManager()[ItemType.Shield].Add(5);
 		shield.Add(1);
 		Assert.Equal(6, shield.Quantity);
-		NewRun();
+		Example.NewRun();
 		Assert.Equal(6, GameManager.ItemsManager[ItemType.Shield].Quantity);
 	}
 
@@ -88,7 +88,7 @@ public class RulesTests : GameTest
 		for (int i = 0; i < 10; i++)
 			magnet.AddPoint();
 		Assert.Null(magnet.Price);
-		NewRun();
+		Example.NewRun();
 		Assert.Equal(7, GameManager.SkillsManager[SkillType.MagnetArea].Points);
 		Assert.Equal(5.5f, Constants.MagnetRadius);
 	}
@@ -103,7 +103,7 @@ public class RulesTests : GameTest
 		Assert.True(world[2].IsUnlocked);
 		Assert.False(world[3].IsUnlocked);
 		world[2].BestClock = 9000;
-		NewRun();
+		Example.NewRun();
 		Assert.True(GameManager.LevelManager.LevelStatistics[1][3].IsUnlocked);
 		Assert.False(GameManager.LevelManager.LevelStatistics[2][2].IsUnlocked); // the rush world counts apart
 	}

@@ -77,7 +77,7 @@ public class StartTests : GameTest
 			Run("gui Create Level");
 			Assert.True(File.Exists(Path.Combine(temp, "Resources", "SerializadedLevels", "01_05.bytes")));
 			// the only level file there is the first of package 1
-			NewRun();
+			Example.NewRun();
 			PlayLevel(0);
 			Assert.Equal(edited, Placed());
 		}

@@ -431,7 +431,8 @@ namespace UnityEngine
 		public static void Key(KeyCode key) { Input.Inject(key); }
 		public static void PressGui(string label) { GUI.Press(label); }
 
-		// Tests: a clean engine (no objects, time 0, default settings, no input); registered scenes stay.
+		// A new run (tests; the example's editor scenes): a clean engine (no objects, time 0, default settings,
+		// no input); registered scenes stay.
 		public static void Reset()
 		{
 			foreach (GameObject go in objects)
