@@ -148,14 +148,15 @@ public static class Example
 	}
 
 	// A new run of the program: the game's statics that outlive a scene start afresh (the menu's one-time
-	// set-up, what GameManager keeps of a played level, its lazily made managers that read PlayerPrefs and
-	// the level files).
+	// set-up, what GameManager keeps of a played level, the count of level clears, the lazily made managers
+	// that read PlayerPrefs and the level files).
 	public static void NewRun()
 	{
 		const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
 		typeof(MenuScript).GetField("_doneInit", flags).SetValue(null, false);
 		typeof(MenuScript).GetField("_firstTimeUnpause", flags).SetValue(null, true);
 		typeof(GameManager).GetProperty("HaveInstance").SetValue(null, false);
+		typeof(LevelClearScript).GetProperty("PlayedTimes", flags).SetValue(null, 0);
 		GameManager.DestroyAll();
 		GameManager.IsPirated = GameManager.QuitWhenClose = GameManager.IsShieldOn = false;
 		foreach (var name in new[] { "_levelManager", "_itemsManager", "_skillsManager", "_score" })

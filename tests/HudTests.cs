@@ -288,7 +288,6 @@ public class HudTests : GameTest
 	[Fact]
 	public void AnAdShowsEveryFourthClearTakingTurnsBetweenTheAdStandIns()
 	{
-		typeof(LevelClearScript).GetProperty("PlayedTimes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		Run("load menu", "frames 3"); // the menu caches an interstitial
 		Play(1, 1);
 		for (int clears = 1; clears <= 9; clears++)
