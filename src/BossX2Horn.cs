@@ -63,6 +63,7 @@ public class BossX2Horn : MonoBehaviour, IReusableObject<ReusableObjectType> {
 		transform.eulerAngles = new Vector3 (0, 0, zAngle);
 		_shootTarget = shootTarget;
 		_rotationDone = false;
+		_count = 0;
 	}
 	
 	public void 

@@ -109,7 +109,7 @@ public class BossX2Saw : MonoBehaviour, IReusableObject<ReusableObjectType> {
 		_b = b;
 		_time = 0;
 		_a = -(target - SawPoint.position).magnitude / 2;
-		_angle = -Vector3.Angle (Vector3.right, target - SawPoint.position) * Mathf.Deg2Rad;
+		_angle = -Vector3.Angle (Vector3.right, target - SawPoint.position) * Mathf.Deg2Rad * Mathf.Sign (SawPoint.position.y - target.y);
 		_center = (SawPoint.position + target) / 2;
 		_myState = State.Attack;
 	}

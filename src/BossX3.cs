@@ -178,7 +178,7 @@ public class BossX3 : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
             _sprite.PlayAnim("explosion");
             // X3 can't be collisionate when is destroyed.
             gameObject.collider.enabled = false;
-        } else if(_lives > 0) {
+        } else if(_lives >= 0) {
             if(GameManager.FX_X3_Damage != null) {
                 GameManager.FX_X3_Damage.PlayFX();
             }

@@ -209,7 +209,7 @@ public class CircularSaw : MonoBehaviour, IReusableObject<ReusableObjectType>, I
     void OnDestroy() {        
         // On Destroy if circularSawMini is not hided is destroyed
         if(_mini != null) {
-            Destroy(_mini);
+            Destroy(_mini.gameObject);
         }
     }
 }

@@ -4,7 +4,7 @@ public class FX_SawArea : MonoBehaviour
 {
 	public AudioClip _audioClip;
 	AudioSource _audioSource;
-	private float _minDistance;
+	private float _minDistance = float.MaxValue;
 
 	AudioSource AudioSource
 	{

@@ -8,7 +8,7 @@ using UnityEngine;
 public class FX_ShockArea : MonoBehaviour
 {	
 	AudioSource _audioSource;
-	float _minDistance;
+	float _minDistance = float.MaxValue;
 	
 	void Start ()
 	{

@@ -166,7 +166,7 @@ public class Nut : MonoBehaviour, IReusableObject<ReusableObjectType>, IOriginat
 		if (GameManager.FX_Nuts != null)
 			GameManager.FX_Nuts.PlayFX();
 
-		if (this.gameObject.name == "Nut")
+		if (this.gameObject.tag == "Nut")
 		{
 			GameManager.Score.CollectNut();
 		}

@@ -652,7 +652,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
                             }
                             else
                             {
-                                rigidbody.velocity = new Vector3(-17.4f * Direction.y, 
+                                rigidbody.velocity = new Vector3(-17.4f * Direction.y * 1.05f, 
                                     rigidbody.velocity.y, 0);
                             }
                             this.PlatformType = global::PlatformType.Jump;

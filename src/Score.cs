@@ -66,7 +66,7 @@ public class Score
 		CurrentGoldenNutB = false;
 		CurrentGoldenNutC = false;
 
-		var hits = GameObject.Find("HitText");
+		var hits = GameObject.Find("HitsText");
 		if (hits != null)
 			hits.GetComponent<GUIText>().text = PlatformsUsed.ToString();
 	}

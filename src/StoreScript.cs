@@ -47,7 +47,7 @@ public class StoreScript : MonoBehaviour
 
 			RefreshValues();
 			_doDisable = true;
-			Google.analytics.logPageView("Store_Nut");
+			Google.analytics.logPageView(Constants.CanBuyNuts ? "Store_Nut" : "Store_" + SkillType.MagnetArea.ToString());
 		}
 	}
 

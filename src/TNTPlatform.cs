@@ -129,7 +129,7 @@ public class TNTPlatform
         {
             _playerInside = false;
         }
-        else
+        else if (tagName == "BossX3")
         {
             _bossX3Inside = false;
         }

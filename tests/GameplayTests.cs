@@ -253,6 +253,7 @@ public class GameplayTests : GameTest
 		Play(1, 1);
 		var nuts = Nuts();
 		Assert.Equal(new[] { "Nut", "GoldenNutA", "Nut", "GoldenNutB", "Nut", "GoldenNutC" }, nuts.Select(n => n.name));
+		nuts[2].name = "Nut2"; // a plain nut named otherwise in its level file counts all the same
 		var first = nuts[0].transform;
 		var at = first.position;
 		Until(() => first.position != at);

@@ -250,6 +250,13 @@ public class HazardTests : GameTest
 		Assert.True(Saw("sound: FX_X2_LethalDamage"));
 		Assert.True(victory && landed);
 		Assert.False(boss.IsActive);
+		// a saw sent to a target above its saw point sets off from the saw point
+		Play(1, 30);
+		var point = GameObject.Find("SawPoint").transform;
+		Assert.True(Within(() => Live<BossX2Saw>() != null && Vector3.Distance(Live<BossX2Saw>().transform.position, point.position) < 0.1f));
+		Live<BossX2Saw>().Reset(point.position + new Vector3(10, 5, 0), BossX2Saw.Rotation.CW, 2, 1.4f);
+		Engine.Frame();
+		Assert.True(Vector3.Distance(Live<BossX2Saw>().transform.position, point.position) < 1);
 	}
 
 	[Fact]
@@ -347,8 +354,17 @@ public class HazardTests : GameTest
 		boss.SendMessage("OnTriggerEnter", Player.collider);
 		Assert.Equal(2, boss._lives);
 		// boss X3 on a TNT the player set off: the countdown goes on, the blast damages it
+		// (and a crate that leaves the TNT meanwhile does not take it off)
 		Play(3, 30);
 		Printed.Clear();
+		TNTPlatform under = null;
+		Assert.True(Within(() => (under = Engine.Objects.Select(o => o.GetComponent<TNTPlatform>()).FirstOrDefault(t => t != null && t.IsActive && (bool)Field(t, "_bossX3Inside"))) != null));
+		var crate = new GameObject("Crate");
+		crate.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 1);
+		crate.AddComponent<Rigidbody>();
+		crate.transform.position = under.transform.position;
+		Engine.Frame();
+		crate.transform.position = new Vector3(0, -100, 0);
 		Assert.True(Within(() => Saw("sound: FX_TNT_Explosion")));
 		Assert.Single(Printed, p => p == "sound: FX_TNT_Timer");
 		Assert.Equal(1, Find<BossX3>("BossX3")._lives);
