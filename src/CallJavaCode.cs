@@ -86,19 +86,19 @@ public class CallJavaCode : MonoBehaviour
 			// The message is the earned amount as integer text; for example, "50" adds 50 nuts,
 			// and spending 50 tap points below brings the Tapjoy balance back down by the same
 			// amount.
-			int i = int.Parse(message);
-			GameManager.ItemsManager[ItemType.Nut].Add(i);
+			int points = int.Parse(message);
+			GameManager.ItemsManager[ItemType.Nut].Add(points);
 			
 			System.Action doBack = delegate () 
 			{
 				GameManager.FX_ButtonForward.Play();
 			};
 			
-			TapjoyPlugin.SpendTapPoints(i);
+			TapjoyPlugin.SpendTapPoints(points);
 		
 			GameManager.StoreScript.RefreshValues();
 			
-			string content = string.Format(Strings.Get(StringsKeys.TapjoyPrizeContent), i);
+			string content = string.Format(Strings.Get(StringsKeys.TapjoyPrizeContent), points);
 			GameManager.PopupScript.EnqueueShow(new PopupItem(Strings.Get(StringsKeys.TapjoyPrizeTitle), content,
 				StringsKeys.Ok, doBack, delegate () {}));
 

@@ -94,15 +94,15 @@ public class CreateLevelButton : MonoBehaviour
             }
     
             // Make file in the serialized levels resources directory
-            string str = Application.dataPath + "/Resources/SerializadedLevels/" + Application.loadedLevelName + ".bytes";
-            File.Delete(str);
-            Stream stream = File.OpenWrite(str);
+            string path = Application.dataPath + "/Resources/SerializadedLevels/" + Application.loadedLevelName + ".bytes";
+            File.Delete(path);
+            Stream stream = File.OpenWrite(path);
 
             // Serialize level objects as binary
             BinaryFormatter binaryFormatter = new BinaryFormatter();
             binaryFormatter.Serialize(stream, mementos);
             stream.Close();
-            Debug.Log("Serialization complete:" + str);
+            Debug.Log("Serialization complete:" + path);
         }
         if (GUI.Button(new Rect(120, 0, 100, 20), "restart"))
         {

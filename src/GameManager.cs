@@ -544,9 +544,7 @@ public class GameManager : MonoBehaviour, ICreateReusableObject<ReusableObjectTy
 	}
 
 	private void Update () {
-		float deltaTime = Time.deltaTime;
-
-        Score.Update(deltaTime);
+        Score.Update(Time.deltaTime);
 
         UpdateGravityDirection();
         
@@ -570,12 +568,12 @@ public class GameManager : MonoBehaviour, ICreateReusableObject<ReusableObjectTy
     }
 
 	private static void GetScreenSize() {
-		Vector3 v1 = Camera.mainCamera.ScreenToWorldPoint(new Vector3(0, 0, 0));
-		Vector3 v2 = Camera.mainCamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
-		Vector3 v3 = v2 - v1;
+		Vector3 bottomLeft = Camera.mainCamera.ScreenToWorldPoint(new Vector3(0, 0, 0));
+		Vector3 topRight = Camera.mainCamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
+		Vector3 size = topRight - bottomLeft;
 
-		_screenHeight = Mathf.Min(v3.x, v3.y);
-		_screenWidth = Mathf.Max(v3.x, v3.y);
+		_screenHeight = Mathf.Min(size.x, size.y);
+		_screenWidth = Mathf.Max(size.x, size.y);
 	}
 
     private void UpdateGravityDirection()
@@ -792,34 +790,34 @@ public class GameManager : MonoBehaviour, ICreateReusableObject<ReusableObjectTy
 	public static void NutsPurchaseSucceeded(string productId) {
 		PlayerPrefs.SetInt(PlayerPrefsKeys.BoughtNuts.ToString(), 1);
 		
-		var q = 0;
+		var quantity = 0;
 		
 		switch (productId) {
 		case "nutspackage01": 
-			q = ItemsManager[ItemType.Nut].Quantities[0]; 
+			quantity = ItemsManager[ItemType.Nut].Quantities[0]; 
 			LogEvent("Store_" + ItemType.Nut, "Nuts", "Buy", "NutsPackage01", 1);
 			break;
 		case "nutspackage02": 
-			q = ItemsManager[ItemType.Nut].Quantities[1]; 
+			quantity = ItemsManager[ItemType.Nut].Quantities[1]; 
 			LogEvent("Store_" + ItemType.Nut, "Nuts", "Buy", "NutsPackage02", 1);
 			break;
 		case "nutspackage03": 
-			q = ItemsManager[ItemType.Nut].Quantities[2]; 
+			quantity = ItemsManager[ItemType.Nut].Quantities[2]; 
 			LogEvent("Store_" + ItemType.Nut, "Nuts", "Buy", "NutsPackage03", 1);
 			break;
 		case "nutspackage04": 
-			q = ItemsManager[ItemType.Nut].Quantities[3]; 
+			quantity = ItemsManager[ItemType.Nut].Quantities[3]; 
 			LogEvent("Store_" + ItemType.Nut, "Nuts", "Buy", "NutsPackage04", 1);
 			break;
 		default:
 			Debug.Log("produto nÃ£o cadastrado:" + productId);
-			q = 1;
+			quantity = 1;
 			break;
 		}
 		
-		ItemsManager[ItemType.Nut].Add(q);
+		ItemsManager[ItemType.Nut].Add(quantity);
 
-        var bodyMessage = string.Format(Strings.Get(StringsKeys.PurchaseSuccededContent), q);
+        var bodyMessage = string.Format(Strings.Get(StringsKeys.PurchaseSuccededContent), quantity);
 
 		PopupScript.EnqueueShow(new PopupItem(
 			Strings.Get(StringsKeys.PurchaseSuccededTitle),
@@ -849,27 +847,27 @@ public class GameManager : MonoBehaviour, ICreateReusableObject<ReusableObjectTy
 		
 		var lastDate = new DateTime(Convert.ToInt64(PlayerPrefs.GetString(PlayerPrefsKeys.LastPlayedDate.ToString(), today.Ticks.ToString())));
 		
-		var cd = PlayerPrefs.GetInt(PlayerPrefsKeys.ConsecutiveDays.ToString(), 0);
+		var consecutiveDays = PlayerPrefs.GetInt(PlayerPrefsKeys.ConsecutiveDays.ToString(), 0);
 		
 		if (lastDate.AddDays(1) == today) {
 			FX_Achievement.Play();
 			
-			var consecutive = cd % 3;
-			var q = 1 + (cd / 3);
+			var consecutive = consecutiveDays % 3;
+			var quantity = 1 + (consecutiveDays / 3);
 			
 			var itemName = string.Empty;
 			
 			switch (consecutive) {
-			case 0: ItemsManager[ItemType.Shield].Add(q); itemName = Strings.Get(StringsKeys.ShieldDisplayName); break;
-			case 1: ItemsManager[ItemType.Checkpoint].Add(q); itemName = Strings.Get(StringsKeys.CheckpointDisplayName); break;
-			case 2: ItemsManager[ItemType.Skip].Add(q); itemName = Strings.Get(StringsKeys.SkipDisplayName); break;
+			case 0: ItemsManager[ItemType.Shield].Add(quantity); itemName = Strings.Get(StringsKeys.ShieldDisplayName); break;
+			case 1: ItemsManager[ItemType.Checkpoint].Add(quantity); itemName = Strings.Get(StringsKeys.CheckpointDisplayName); break;
+			case 2: ItemsManager[ItemType.Skip].Add(quantity); itemName = Strings.Get(StringsKeys.SkipDisplayName); break;
 			}
 
 			Action firstAction = delegate {
 		        FX_ButtonForward.Play();
 		    };
 		    
-		    var message = string.Format(Strings.Get(StringsKeys.ConsecutiveBonusContent), q, itemName);
+		    var message = string.Format(Strings.Get(StringsKeys.ConsecutiveBonusContent), quantity, itemName);
 		    
 
 			PopupScript.EnqueueShow(new PopupItem(
@@ -879,14 +877,14 @@ public class GameManager : MonoBehaviour, ICreateReusableObject<ReusableObjectTy
 		        firstAction,
 				delegate {}));
 			
-			cd++;
+			consecutiveDays++;
 			
 			hasAchievedNewDay = true;
 		} else if (lastDate.AddDays(1) < today) {
-			cd = 0;
+			consecutiveDays = 0;
 		}
 		
-		PlayerPrefs.SetInt(PlayerPrefsKeys.ConsecutiveDays.ToString(), cd);
+		PlayerPrefs.SetInt(PlayerPrefsKeys.ConsecutiveDays.ToString(), consecutiveDays);
 		PlayerPrefs.SetString(PlayerPrefsKeys.LastPlayedDate.ToString(), today.Ticks.ToString());
 		PlayerPrefs.Save();
 
@@ -898,10 +896,10 @@ public class GameManager : MonoBehaviour, ICreateReusableObject<ReusableObjectTy
 
     #endregion
 
-    public static void LogEvent(string page, string category, string action, string label, int v)
+    public static void LogEvent(string page, string category, string action, string label, int value)
     {
         if (Google.analytics != null)
-            Google.analytics.logEvent(page, category, action, label, v);
+            Google.analytics.logEvent(page, category, action, label, value);
 
 
     }

@@ -357,8 +357,8 @@ public class HUD : MonoBehaviour
 			var quantity = skips.Quantities[0];
 			if (price <= nuts.Quantity)
 			{
-				System.Action yesPress = () => { GameManager.FX_ButtonBackward.Play(); };
-                System.Action noPress = () =>
+				System.Action noPress = () => { GameManager.FX_ButtonBackward.Play(); };
+                System.Action yesPress = () =>
                 {
                     if (nuts.Use(price))
                     {
@@ -368,7 +368,7 @@ public class HUD : MonoBehaviour
                     }
                 };
 				var content = string.Format(Strings.Get(StringsKeys.NotEnoughSkipsContent), quantity.ToString(), price.ToString(), nuts.Quantity.ToString()); ;
-				GameManager.PopupScript.EnqueueShow(new PopupItem(Strings.Get(StringsKeys.NotEnoughSkipsTitle), content, StringsKeys.No, yesPress, StringsKeys.Yes, noPress, closedAction: () => { }));
+				GameManager.PopupScript.EnqueueShow(new PopupItem(Strings.Get(StringsKeys.NotEnoughSkipsTitle), content, StringsKeys.No, noPress, StringsKeys.Yes, yesPress, closedAction: () => { }));
 			}
 			else
 			{
@@ -376,14 +376,14 @@ public class HUD : MonoBehaviour
 				{
 					var quantity2 = nuts.Quantities[1];
 					var price2 = nuts.Prices[1];
-					System.Action yesPress = () => { GameManager.FX_ButtonBackward.Play(); };
-                    System.Action noPress = () =>
+					System.Action noPress = () => { GameManager.FX_ButtonBackward.Play(); };
+                    System.Action yesPress = () =>
                     {
                         GameManager.FX_ButtonForward.Play();
                         StoreScript.BuyNuts("nutspackage02");
                     };
 					var content = string.Format(Strings.Get(StringsKeys.NotEnoughSkipsContent2), quantity2.ToString(), price2.ToString()); ;
-					GameManager.PopupScript.EnqueueShow(new PopupItem(Strings.Get(StringsKeys.NotEnoughSkipsTitle), content, StringsKeys.No, yesPress, StringsKeys.Yes, noPress, closedAction: () => { }));
+					GameManager.PopupScript.EnqueueShow(new PopupItem(Strings.Get(StringsKeys.NotEnoughSkipsTitle), content, StringsKeys.No, noPress, StringsKeys.Yes, yesPress, closedAction: () => { }));
 				}
 			}
 		}

@@ -9,7 +9,7 @@ public partial class LevelClearScript : MonoBehaviour
     private bool _canDoTwitter;
     private bool _canDoFacebook;
 
-    private bool _isFirstUpdate = true;
+    private bool _isFirstEnable = true;
     
     private SpriteText _nutsLabel;
     private SpriteText _timeLabel;
@@ -317,9 +317,9 @@ public partial class LevelClearScript : MonoBehaviour
 
     public void OnEnable()
     {
-        if (_isFirstUpdate)
+        if (_isFirstEnable)
         {
-            _isFirstUpdate = false;
+            _isFirstEnable = false;
             return;
         }
 

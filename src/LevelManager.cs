@@ -286,7 +286,7 @@ public class LevelManager
                 {
                     sprite.Managed = false;
                 }
-                UnityEngine.Object.Destroy(((MonoBehaviour)objToDestroy).gameObject);
+                UnityEngine.Object.Destroy(mono.gameObject);
             }
             else
             {

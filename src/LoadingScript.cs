@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class LoadingScript : MonoBehaviour
 {
-	private int _firstUpdate;
+	private int _updateCount;
 	
 	// Use this for initialization
 	void Start()
@@ -15,7 +15,7 @@ public class LoadingScript : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		if (++_firstUpdate == 2)
+		if (++_updateCount == 2)
 			Application.LoadLevel(PlayerPrefs.GetString(PlayerPrefsKeys.GoTo.ToString(), "menu"));
 	}
 }

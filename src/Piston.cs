@@ -117,12 +117,11 @@ public class Piston : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
 					// Time.deltaTime inside FixedUpdate is the fixed step, so a speed of 10 with a
 					// 0.02 step moves 0.2 units.
 					float chargeSpeedThisUpdate = Time.deltaTime * _chargeSpeed;
-					Vector3 myPosition = transform.position;
 
 					// Snapping when the remaining distance fits in one step keeps the piston from
 					// overshooting: 0.15 left with a 0.2 step snaps to the charge point and turns
 					// to Striking.
-					if (Vector3.Distance(_chargePosition, myPosition) > chargeSpeedThisUpdate)
+					if (Vector3.Distance(_chargePosition, transform.position) > chargeSpeedThisUpdate)
 					{
 						rigidbody.position = rigidbody.position - _direction * chargeSpeedThisUpdate;
 					}
@@ -156,9 +155,8 @@ public class Piston : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
 				case PistonState.Striking:
 				
 					float strikeSpeedThisUpdate = Time.deltaTime * _strikeSpeed;
-					Vector3 myPosition2 = transform.position;
 
-					if (Vector3.Distance(_strikePosition, myPosition2) > strikeSpeedThisUpdate)
+					if (Vector3.Distance(_strikePosition, transform.position) > strikeSpeedThisUpdate)
 					{
 						rigidbody.position = rigidbody.position + _direction * strikeSpeedThisUpdate;
 					}

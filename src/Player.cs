@@ -734,19 +734,19 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
                             break;
                         case global::PlatformType.Trap:
                             GameManager.Score.UsePlatform();
-                            var trap = (TrapPlatform)LastActivePlatform.GetComponent<TrapPlatform>();
+                            var trap = LastActivePlatform.GetComponent<TrapPlatform>();
                             trap.Break();
                             this.PlatformType = global::PlatformType.Normal;
                             break;
                         case global::PlatformType.BridgeTrigger:
                             GameManager.Score.UsePlatform();
-                            var bridge = (BridgeTriggerPlatform)LastActivePlatform.GetComponent<BridgeTriggerPlatform>();
+                            var bridge = LastActivePlatform.GetComponent<BridgeTriggerPlatform>();
                             bridge.ActivateTrigger();
                             this.PlatformType = global::PlatformType.Normal;
                             break;
                         case global::PlatformType.DoorTrigger:
                             GameManager.Score.UsePlatform();
-                            var door = (DoorTriggerPlatform)LastActivePlatform.GetComponent<DoorTriggerPlatform>();
+                            var door = LastActivePlatform.GetComponent<DoorTriggerPlatform>();
                             door.ActivateTrigger();
                             this.PlatformType = global::PlatformType.Normal;
                             break;
@@ -769,7 +769,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
 
                             GameManager.Score.UsePlatform();
 
-                            transform.position = ((TeleportPlatform)LastActivePlatform.GetComponent<TeleportPlatform>()).TeleportPosition(transform);
+                            transform.position = LastActivePlatform.GetComponent<TeleportPlatform>().TeleportPosition(transform);
                             this.PlatformType = global::PlatformType.Normal;
                             _cancelNextTeleport = true;
                             if (GameManager.FX_Teleport != null)
@@ -801,7 +801,7 @@ public class Player : MonoBehaviour, IReusableObject<ReusableObjectType>, IOrigi
                             break;
                         case global::PlatformType.TNT:
                             GameManager.Score.UsePlatform();
-                            var tnt = (TNTPlatform)LastActivePlatform.GetComponent<TNTPlatform>();
+                            var tnt = LastActivePlatform.GetComponent<TNTPlatform>();
                             tnt.ExplodeNow();
                             this.PlatformType = global::PlatformType.Normal;
                             break;

@@ -30,21 +30,21 @@ public class SpikedBallSmallPlatform : MonoBehaviour, IReusableObject<ReusableOb
                 _player = playerObject.transform;
             }
 
-            float _distance = Vector3.Distance(transform.position, _player.position);
-            if (_onAnim && _distance > 30.0f)
+            float distance = Vector3.Distance(transform.position, _player.position);
+            if (_onAnim && distance > 30.0f)
             {
                 _sprite.StopAnim();
                 _onAnim = false;
             }
-            if (!_onAnim && _distance < 25.0f)
+            if (!_onAnim && distance < 25.0f)
             {
                 _sprite.PlayAnim("active");
                 _onAnim = true;
             }
 
             // Testify FX
-            if (_distance < 30.0f && GameManager.FX_ShockArea != null)
-                GameManager.FX_ShockArea.UpdateVolume(_distance);
+            if (distance < 30.0f && GameManager.FX_ShockArea != null)
+                GameManager.FX_ShockArea.UpdateVolume(distance);
         }
     }
 

@@ -39,13 +39,13 @@ public class StageSelectScript : MonoBehaviour {
 		}
         for(var i = 1; i <= 30; i++)
         {
-            var name = ((i.ToString().Length == 1) ? "0" : string.Empty) + i.ToString();
-            var trophy = GameObject.Find("StageButton" + name).transform.FindChild("Trophy").GetComponent<PackedSprite>();
-            var goldenA = GameObject.Find("StageButton" + name).transform.FindChild("StageGoldenNut01").GetComponent<PackedSprite>();
-            var goldenB = GameObject.Find("StageButton" + name).transform.FindChild("StageGoldenNut02").GetComponent<PackedSprite>();
-            var goldenC = GameObject.Find("StageButton" + name).transform.FindChild("StageGoldenNut03").GetComponent<PackedSprite>();
-            var locker = GameObject.Find("StageButton" + name).transform.FindChild("Locker").GetComponent<PackedSprite>();
-            var sText = GameObject.Find("StageButton" + name).transform.FindChild("LevelLabel").GetComponent<SpriteText>();
+            var stageNumber = ((i.ToString().Length == 1) ? "0" : string.Empty) + i.ToString();
+            var trophy = GameObject.Find("StageButton" + stageNumber).transform.FindChild("Trophy").GetComponent<PackedSprite>();
+            var goldenA = GameObject.Find("StageButton" + stageNumber).transform.FindChild("StageGoldenNut01").GetComponent<PackedSprite>();
+            var goldenB = GameObject.Find("StageButton" + stageNumber).transform.FindChild("StageGoldenNut02").GetComponent<PackedSprite>();
+            var goldenC = GameObject.Find("StageButton" + stageNumber).transform.FindChild("StageGoldenNut03").GetComponent<PackedSprite>();
+            var locker = GameObject.Find("StageButton" + stageNumber).transform.FindChild("Locker").GetComponent<PackedSprite>();
+            var sText = GameObject.Find("StageButton" + stageNumber).transform.FindChild("LevelLabel").GetComponent<SpriteText>();
 
 			var ls = GameManager.LevelManager.LevelStatistics[GameManager.LevelManager.WorldId][i];
 			
@@ -80,12 +80,9 @@ public class StageSelectScript : MonoBehaviour {
                         trophy.PlayAnim("diamond");
                         break;
                 }
-                var goldenAPrevious = ls.GoldenNutA;
-                var goldenBPrevious = ls.GoldenNutB;
-                var goldenCPrevious = ls.GoldenNutC;
-                goldenA.PlayAnim(goldenAPrevious ? "on" : "off");
-                goldenB.PlayAnim(goldenBPrevious ? "on" : "off");
-                goldenC.PlayAnim(goldenCPrevious ? "on" : "off");
+                goldenA.PlayAnim(ls.GoldenNutA ? "on" : "off");
+                goldenB.PlayAnim(ls.GoldenNutB ? "on" : "off");
+                goldenC.PlayAnim(ls.GoldenNutC ? "on" : "off");
                 sText.Color = new Color(0, 0, 0, 1);
             }
             else
@@ -133,14 +130,14 @@ public class StageSelectScript : MonoBehaviour {
 				sb.AppendLine(string.Format(Strings.Get(StringsKeys.LevelUnlockUseSkipsContent), skips));
 				action = delegate() {
 					GameManager.FX_Achievement.Play();
-					var skiped = skips;
+					var skipsLeft = skips;
 					var index = stage;
-					while(skiped > 0)
+					while(skipsLeft > 0)
 					{
 						if(GameManager.ItemsManager[ItemType.Skip].Use(1))
 						{
 							GameManager.LevelManager.LevelStatistics[GameManager.LevelManager.WorldId][index].Skipped = true;
-							skiped--;
+							skipsLeft--;
 						}
 						else
 							break;
@@ -184,10 +181,10 @@ public class StageSelectScript : MonoBehaviour {
 					var price = 0;
 					price = (int)skipItem.Prices[index] - nutItem.Quantity;
 					var buyPackage = -1;
-					for(int index2 = 0; index2 < ((ICollection<int>)nutItem.Quantities).Count; index2++)
-					if(nutItem.Quantities[index2] >= price)
+					for(int packageIndex = 0; packageIndex < nutItem.Quantities.Count; packageIndex++)
+					if(nutItem.Quantities[packageIndex] >= price)
 					{
-						buyPackage = index2;
+						buyPackage = packageIndex;
 						break;
 					}
 					if(buyPackage == -1) return ;

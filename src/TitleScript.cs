@@ -69,11 +69,11 @@ public class TitleScript : MonoBehaviour
 		}
 		else if (Input.GetKey(KeyCode.Escape) && GameManager.CanBack)
 		{
-			Action action1 = () =>
+			Action yesAction = () =>
 			{
 				GameManager.QuitWhenClose = true;
 			};
-			Action action2 = () =>
+			Action closedAction = () =>
 			{
 				if (GameManager.QuitWhenClose)
 				{
@@ -85,7 +85,7 @@ public class TitleScript : MonoBehaviour
 																Strings.Get(StringsKeys.PlayTomorrowContent),
 																StringsKeys.No, delegate { },
 																StringsKeys.Free, null,
-																StringsKeys.Yes, action1, action2));
+																StringsKeys.Yes, yesAction, closedAction));
 		}
 	}
 	#endregion

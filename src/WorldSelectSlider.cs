@@ -35,83 +35,83 @@ public class WorldSelectSlider : MonoBehaviour
 		var mover = transform.FindChild("Mover");
 
 		var packedSprites = mover.GetComponentsInChildren<PackedSprite>();
-		foreach (var remaind in packedSprites)
+		foreach (var packedSprite in packedSprites)
 		{
-			if (!remaind.Managed)
+			if (!packedSprite.Managed)
 			{
-				remaind.Managed = true;
+				packedSprite.Managed = true;
 
-				remaind.manager = _spriteManager;
-				_spriteManager.AddSprite(remaind);
+				packedSprite.manager = _spriteManager;
+				_spriteManager.AddSprite(packedSprite);
 
-				remaind.SetDrawLayer(4);
+				packedSprite.SetDrawLayer(4);
 
-				if (remaind.name == "Icon" || remaind.name == "GoldenNuts")
-					remaind.SetDrawLayer(5);
-				else remaind.SetDrawLayer(4);
+				if (packedSprite.name == "Icon" || packedSprite.name == "GoldenNuts")
+					packedSprite.SetDrawLayer(5);
+				else packedSprite.SetDrawLayer(4);
 			}
 		}
 
 		var uiButtons = mover.GetComponentsInChildren<UIButton>();
-		foreach (var remaind in uiButtons)
+		foreach (var uiButton in uiButtons)
 		{
-			if (!remaind.Managed)
+			if (!uiButton.Managed)
 			{
-				remaind.Managed = true;
+				uiButton.Managed = true;
 
-				remaind.manager = _spriteManager;
-				_spriteManager.AddSprite(remaind);
+				uiButton.manager = _spriteManager;
+				_spriteManager.AddSprite(uiButton);
 
-				remaind.SetDrawLayer(4);
-				remaind.scriptWithMethodToInvoke = _script;
+				uiButton.SetDrawLayer(4);
+				uiButton.scriptWithMethodToInvoke = _script;
 			}
 		}
 
 		var uiProgressBars = mover.GetComponentsInChildren<UIProgressBar>();
-		foreach (var remaind in uiProgressBars)
+		foreach (var uiProgressBar in uiProgressBars)
 		{
-			if (!remaind.Managed)
+			if (!uiProgressBar.Managed)
 			{
-				remaind.Managed = true;
+				uiProgressBar.Managed = true;
 
-				remaind.manager = _spriteManager;
-				_spriteManager.AddSprite(remaind);
+				uiProgressBar.manager = _spriteManager;
+				_spriteManager.AddSprite(uiProgressBar);
 
-				remaind.SetDrawLayer(5);
+				uiProgressBar.SetDrawLayer(5);
 			}
 		}
 
 		var autoSprites = mover.GetComponentsInChildren<AutoSprite>();
-		foreach (var remaind in autoSprites)
+		foreach (var autoSprite in autoSprites)
 		{
-			if (!remaind.Managed)
+			if (!autoSprite.Managed)
 			{
-				remaind.Managed = true;
+				autoSprite.Managed = true;
 
-				remaind.manager = _spriteManager;
-				_spriteManager.AddSprite(remaind);
+				autoSprite.manager = _spriteManager;
+				_spriteManager.AddSprite(autoSprite);
 
-				remaind.SetDrawLayer(5);
+				autoSprite.SetDrawLayer(5);
 			}
 		}
 
 		var worldsList = mover.FindChild("WorldsList(Clone)");
-		var dict = new List<KeyValuePair<int, Transform>>();
-		dict.Add(new KeyValuePair<int, Transform>(1, worldsList.FindChild("World01")));
-		dict.Add(new KeyValuePair<int, Transform>(2, worldsList.FindChild("World01Rush")));
-		dict.Add(new KeyValuePair<int, Transform>(3, worldsList.FindChild("World02")));
-		dict.Add(new KeyValuePair<int, Transform>(4, worldsList.FindChild("World02Rush")));
+		var worlds = new List<KeyValuePair<int, Transform>>();
+		worlds.Add(new KeyValuePair<int, Transform>(1, worldsList.FindChild("World01")));
+		worlds.Add(new KeyValuePair<int, Transform>(2, worldsList.FindChild("World01Rush")));
+		worlds.Add(new KeyValuePair<int, Transform>(3, worldsList.FindChild("World02")));
+		worlds.Add(new KeyValuePair<int, Transform>(4, worldsList.FindChild("World02Rush")));
 
-		foreach (var remaind in dict)
+		foreach (var world in worlds)
 		{
-			var worldStatistic = GameManager.LevelManager.WorldStatistics[remaind.Key];
+			var worldStatistic = GameManager.LevelManager.WorldStatistics[world.Key];
 
-			var completedLabelText = remaind.Value.transform.FindChild("CompleteLabel").GetComponent<SpriteText>();
-			var goldenNutsLabelText = remaind.Value.transform.FindChild("GoldenNutsLabel").GetComponent<SpriteText>();
+			var completedLabelText = world.Value.transform.FindChild("CompleteLabel").GetComponent<SpriteText>();
+			var goldenNutsLabelText = world.Value.transform.FindChild("GoldenNutsLabel").GetComponent<SpriteText>();
 
-			var goldenNuts = remaind.Value.transform.FindChild("GoldenNuts").GetComponent<PackedSprite>();
-			var locker = remaind.Value.transform.FindChild("Locker").GetComponent<PackedSprite>();
-			var battery = remaind.Value.transform.FindChild("Battery").GetComponent<UIProgressBar>();
+			var goldenNuts = world.Value.transform.FindChild("GoldenNuts").GetComponent<PackedSprite>();
+			var locker = world.Value.transform.FindChild("Locker").GetComponent<PackedSprite>();
+			var battery = world.Value.transform.FindChild("Battery").GetComponent<UIProgressBar>();
 
 			if (worldStatistic.IsUnlocked)
 			{
