@@ -34,7 +34,7 @@ public class WorldSelectScript : MonoBehaviour
 		}
 		else if (Input.GetKey(KeyCode.Escape) && GameManager.CanBack)
 		{
-			GameManager.PanelManager.BringIn("Title", UIPanelManager.MENU_DIRECTION.LEFT);
+			GameManager.PanelManager.BringIn("Title", UIPanelManager.MENU_DIRECTION.Backwards);
 
 			GameManager.FX_ButtonBackward.Play();
 		}
@@ -56,12 +56,12 @@ public class WorldSelectScript : MonoBehaviour
 
 	private void ShowLockedPopup(WorldStatistic worldStatistic)
 	{
-		int actualUsed = GameManager.ItemsManager[ItemType.GoldenNut].Quantity;
-		int needUse = worldStatistic.GoldenNutsToUnlock - actualUsed;
-		int neededNuts = needUse * 19;
+		int goldenNutsOwned = GameManager.ItemsManager[ItemType.GoldenNut].Quantity;
+		int goldenNutsMissing = worldStatistic.GoldenNutsToUnlock - goldenNutsOwned;
+		int neededNuts = goldenNutsMissing * 19;
 
 		var sb = new System.Text.StringBuilder();
-		sb.AppendLine(string.Format(Strings.Get(StringsKeys.WorldUnlockContent), needUse,
+		sb.AppendLine(string.Format(Strings.Get(StringsKeys.WorldUnlockContent), goldenNutsMissing,
 		                            Strings.Get(worldStatistic.Name).Replace("\n", " "), neededNuts));
 
 		int nuts = GameManager.ItemsManager[ItemType.Nut].Quantity;
@@ -102,7 +102,7 @@ public class WorldSelectScript : MonoBehaviour
 
             GameManager.LevelManager.WorldId = worldStatistic.Id;
             GameManager.LevelManager.SelectedPackage = worldStatistic.Package;
-            GameManager.PanelManager.BringIn("StageSelect", UIPanelManager.MENU_DIRECTION.RIGHT);
+            GameManager.PanelManager.BringIn("StageSelect", UIPanelManager.MENU_DIRECTION.Forwards);
 		}
     }
 
@@ -139,7 +139,7 @@ public class WorldSelectScript : MonoBehaviour
 
             GameManager.LevelManager.WorldId = 3;
             GameManager.LevelManager.SelectedPackage = 2;
-            GameManager.PanelManager.BringIn("StageSelect", UIPanelManager.MENU_DIRECTION.RIGHT);
+            GameManager.PanelManager.BringIn("StageSelect", UIPanelManager.MENU_DIRECTION.Forwards);
 		}
 		else
 		{
@@ -192,6 +192,6 @@ public class WorldSelectScript : MonoBehaviour
 	public void BackClick()
 	{
 		GameManager.FX_ButtonBackward.Play();
-		GameManager.PanelManager.BringIn("Title", UIPanelManager.MENU_DIRECTION.LEFT);
+		GameManager.PanelManager.BringIn("Title", UIPanelManager.MENU_DIRECTION.Backwards);
 	}
 }

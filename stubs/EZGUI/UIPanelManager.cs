@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class UIPanelManager : MonoBehaviour
 {
-	public enum MENU_DIRECTION { Forwards, Backwards, Auto, LEFT, RIGHT }
+	public enum MENU_DIRECTION { Forwards, Backwards, Auto }
 
 	public string initialPanel;
 	string _current;
