@@ -1,4 +1,4 @@
-// The "gameplay" scene built in code (gaps/gameplay.md §4): just the objects and components the
+// The "gameplay" scene built in code: just the objects and components the
 // gameplay scripts look up by name, buttons wired to the methods their names give, and the GameManager
 // with every prefab. The level itself comes from the level file LevelManager.Do reads.
 using UnityEngine;

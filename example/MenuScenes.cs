@@ -1,4 +1,4 @@
-// The "menu" and "loading" scenes built in code (gaps/menu.md §4): just the objects and components
+// The "menu" and "loading" scenes built in code: just the objects and components
 // that the menu scripts look up, buttons wired to the methods their names give.
 using UnityEngine;
 

@@ -7,7 +7,7 @@ using FrozenFramework.Patterns;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the gameplay jobs, played with touch/release and frames through the example's scenes on the
+// Gameplay, played with touch/release and frames through the example's scenes on the
 // shipped level files. Levels are numbered as the stage select shows them (1..30).
 public class GameplayTests : GameTest
 {
@@ -45,8 +45,6 @@ public class GameplayTests : GameTest
 	{
 		get { return Player.MyActionState == Player.ActionState.NotDie; }
 	}
-
-	// Runs frames until the condition holds; fails when it does not within max frames.
 
 	// Runs until the player touches the named platform (its power is armed then).
 	static void OnPlatform(string name)
@@ -474,8 +472,8 @@ public class GameplayTests : GameTest
 		Assert.Equal(1f, sprite.width); // its size put back for the next one
 	}
 
-	// Fault mended in HUD.CheckPointClick: a checkpoint saved while the player was dying came back in that
-	// state, and the player stood frozen for good. Now the tap is refused and no item is spent.
+	// HUD.CheckPointClick refuses a checkpoint tapped while the player is dying (it would come back in that
+	// state, the player frozen for good): no item is spent.
 	[Fact]
 	public void CheckpointTappedWhileDyingIsRefusedAndTheLevelRestarts()
 	{

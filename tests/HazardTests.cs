@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the hazards and the bosses, played with touch/release and frames through the example's
+// The hazards and the bosses, played with touch/release and frames through the example's
 // gameplay scene on the shipped level files. Levels are numbered as the stage select shows them (1..30).
 public class HazardTests : GameTest
 {
@@ -41,8 +41,6 @@ public class HazardTests : GameTest
 		var anim = c.GetComponent<PackedSprite>().GetCurAnim();
 		return anim == null ? "" : anim.name;
 	}
-
-	// Runs frames until done() holds (false if it never did within n frames).
 
 	static void RunTo(float x)
 	{
@@ -293,7 +291,7 @@ public class HazardTests : GameTest
 		Assert.All(deaths, d => Assert.Contains(d, new[] { Player.ActionState.DieByX3Beam, Player.ActionState.DieByX3Missile }));
 	}
 
-	// The rules under the jobs: each hazard the shield meets goes off without harm to the player.
+	// The rules underneath: each hazard the shield meets goes off without harm to the player.
 	[Fact]
 	public void ShieldKnocksOffTheSawX1HornBossSawAndMissileInsteadOfKilling()
 	{
@@ -327,7 +325,7 @@ public class HazardTests : GameTest
 		Assert.Equal(Player.ActionState.NotDie, State);
 	}
 
-	// The rules under the jobs: touches the code guards against cost nothing.
+	// The rules underneath: touches the code guards against cost nothing.
 	[Fact]
 	public void HarmlessTouchesCostNothing()
 	{
@@ -370,7 +368,7 @@ public class HazardTests : GameTest
 		Assert.Equal(1, Find<BossX3>("BossX3")._lives);
 	}
 
-	// The rules under the jobs: X3's missile leaves its launch and blows up on what it meets (the player
+	// The rules underneath: X3's missile leaves its launch and blows up on what it meets (the player
 	// or the floor); its beam kills a player who stays in it as it fires. Attacks come at random: the
 	// player runs on (every other try he jumps a missile from a Jump platform) until each was seen.
 	[Fact]

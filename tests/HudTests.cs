@@ -8,7 +8,7 @@ using FrozenFramework.Patterns;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the HUD while playing, the level-clear tally and the level editor button, played through the
+// The HUD while playing, the level-clear tally and the level editor button, played through the
 // example's scenes on the shipped level files.
 public class HudTests : GameTest
 {

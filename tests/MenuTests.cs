@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 4: the menu's jobs, played through the example's "menu" scene as a player types them.
+// The menu, played through the example's "menu" scene as a player types them.
 public class MenuTests : GameTest
 {
 	const string World = "PanelManager/WorldSelect/ScrollList/Mover/WorldsList(Clone)/";

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on: the object pool, items and skills, unlocking, trophies, score, texts, checkpoints.
+// The rules underneath: the object pool, items and skills, unlocking, trophies, score, texts, checkpoints.
 public class RulesTests : GameTest
 {
 	static void LoadLevel(int worldId, int level)

@@ -6,7 +6,7 @@ using FrozenFramework.Patterns;
 using UnityEngine;
 using Xunit;
 
-// Issue 3: the program starts on the title, "loading" hops on, levels load and play.
+// The program starts on the title, "loading" hops on, levels load and play.
 public class StartTests : GameTest
 {
 	static void PlayLevel(int level)

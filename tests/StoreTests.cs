@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: the store's jobs, played through the example's "menu" scene (title → Store) as a player types them.
+// The store, played through the example's "menu" scene (title → Store) as a player types them.
 public class StoreTests : GameTest
 {
 	const string Lists = "PanelManager/Store/ScrollLists/";
